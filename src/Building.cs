@@ -54,12 +54,12 @@ public class Building : MonoBehaviour {
                 // Coming soon takes precedence over the locked popup.
                 if (tempStats.comingSoon)
                 {
-                    PopupManager.Instance.ShowOnIndex((int)PopupManager.STATE.commingSoon);
+                    PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.comingSoonPanel);
                 }
                 else
                 {
                     PopupManager.Instance.setOpenBldgPopup(tempBuilding);
-                    PopupManager.Instance.ShowOnIndex((int)PopupManager.STATE.bldgLocked);
+                    PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.openBldgPanel);
                 }
             }
         }

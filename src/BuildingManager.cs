@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleJSON;
 
 /// <summary>
 /// Holds the menu buildings; every list here is indexed by building number.

@@ -586,7 +586,7 @@ public class MenuController : MonoBehaviour {
     public void HideGameUI()
     {
         uiAnimator.enabled = true;
-        if (player.r_power != Player.POWERLOSEMENT.normal) {
+        if (player.r_power != Player.POWER.none) {
             uiAnimator.Play("ui_show_end");
 
         } else {

@@ -22,7 +22,7 @@ public class ObjectCollision : MonoBehaviour {
 
 	/// <summary>
 	/// A rubber_ducky shield destroys a hazard it touches and spends the power in doing so. Pots
-	/// count only while falling, baskets only while the player is idle.
+	/// count only while falling, potato bulbs only while the player is idle.
 	/// </summary>
 	void OnTriggerStay2D (Collider2D coll) {
 
@@ -38,7 +38,7 @@ public class ObjectCollision : MonoBehaviour {
 						Player.Instance.deactivatePower ();
 						StartCoroutine (script.destroy ());
 					}
-				} else if (script.getType == EnvObject.TYPE.basket) {
+				} else if (script.getType == EnvObject.TYPE.potato_bulb) {
 					if (script.getActive && Player.Instance.isIdle ()) {
 						Player.Instance.deactivatePower ();
 						StartCoroutine (script.destroy ());

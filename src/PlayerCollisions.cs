@@ -85,10 +85,10 @@ public class PlayerCollisions : MonoBehaviour {
 								}
 							}
 						}
-						else if (envObj.getType == EnvObject.TYPE.basket || envObj.getType == EnvObject.TYPE.cat) {
+						else if (envObj.getType == EnvObject.TYPE.potato_bulb || envObj.getType == EnvObject.TYPE.cat) {
 							if (playerScript.state != Player.STATE.collided && !playerScript.hit && !playerScript.checkPower ("object", coll.gameObject)) {
 
-								if (envObj.getType == EnvObject.TYPE.basket) {
+								if (envObj.getType == EnvObject.TYPE.potato_bulb) {
 									if (playerScript.isIdle ()) {
 										envObj.collide ();
 										playerScript.state = Player.STATE.collided;

@@ -121,7 +121,7 @@ public class SlotItemManager : MonoBehaviour
             firstLock = false;
             this.slotList = DataManager.Instance.slotList;
 
-            PopupManager.Instance.ShowOnIndex((int)PopupManager.STATE.inventory);
+            PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.equipPanel);
 
             // slotList is indexed by the view count, so it must hold at least as many entries as
             // slotItemList.
@@ -215,7 +215,7 @@ public class SlotItemManager : MonoBehaviour
             // The delete confirmation opens only for set slots.
             if (this.currentSlotData.set)
             {
-                PopupManager.Instance.ShowWithoutHide((int)PopupManager.STATE.confirmDelete);
+                PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.deleteSlotPanel);
             }
         }
     }
@@ -236,7 +236,7 @@ public class SlotItemManager : MonoBehaviour
                 this.currentSlotData.equipped = false;
             }
             this.currentSlotData.set = false;
-            PopupManager.Instance.HideSpecific((int)PopupManager.STATE.confirmDelete);
+            PopupManager.Instance.HideSpecific((int)PopupManager.POPUP.deleteSlotPanel);
 
             // These lookups must stay before ArrangePantyItems, which may copy another item's
             // fields into this same SlotData instance.

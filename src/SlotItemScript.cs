@@ -124,7 +124,7 @@ public class SlotItemScript : MonoBehaviour {
         // The buy popup clears the slot popup data, so a buyable slot never offers equip actions.
         if(buySlot){
             PopupManager.Instance.setSlotPopupCost(slot);
-            PopupManager.Instance.ShowWithoutHide(PopupType.BUYSLOT);
+            PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.buySlotPanel);
             PopupManager.Instance.setSlotPopup(null);
         }else{
             PopupManager.Instance.setSlotPopup(slot);

@@ -244,7 +244,7 @@ public class SoundHandler : MonoBehaviour {
 		}
 	}
 
-	public void PlaySFX(SFX p_sfx, float? p_volume, bool p_willPitchShift) {
+	public void PlaySFX(SFX p_sfx, float? p_volume = null, bool p_willPitchShift = false) {
 		if (m_sfxEnabled) {
 			AudioSource sfxAudioSource = GetOrCreateAudioSource ();
 			sfxAudioSource.loop = false;

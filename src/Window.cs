@@ -219,7 +219,7 @@ public class Window : MonoBehaviour {
     public IEnumerator releaseBonusObject(float waitDelay){
         yield return new WaitForSeconds(waitDelay);
         if(pantyObj != null && isBonusObjectSet){
-            if(pantyObj.GetComponent<Panty>().type == Panty.TYPE.normal || pantyObj.GetComponent<Panty>().type == Panty.TYPE.normal_2){
+            if(pantyObj.GetComponent<Panty>().type == Panty.TYPE.normal_1 || pantyObj.GetComponent<Panty>().type == Panty.TYPE.normal_2){
                 pantyObj.GetComponent<Panty>().reset();
                 pantyObj = null;
                 this.isBonusObjectSet = false;
