@@ -27,6 +27,7 @@ namespace UnityEngine
 			nextKeys.Clear();
 			Application.dataPath = dataPath;
 			Application.persistentDataPath = persistentDataPath;
+			System.IO.Directory.CreateDirectory(persistentDataPath);
 			Application.platform = platform;
 			PlayerPrefs.Load();
 		}

@@ -216,6 +216,14 @@ namespace UnityEngine
 			return null;
 		}
 
+		public T[] GetComponents<T>() {
+			var found = new List<T>();
+			foreach (Component c in components) {
+				if (c is T t) found.Add(t);
+			}
+			return found.ToArray();
+		}
+
 		/// <summary>
 		/// Depth first from this object, skipping inactive objects unless told otherwise.
 		/// </summary>
