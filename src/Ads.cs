@@ -23,8 +23,7 @@ public class Ads : object {
 
     protected static void enable_ads_system(bool condition){
         enable_ads = condition;
-        // Each log line reports the other flag, not the one just set.
-        ads_log(" ads logs enabled? "+debug_ads);
+        ads_log(" ads system enabled? "+enable_ads);
     }
 
     protected static bool is_ads_allowed(){
@@ -33,7 +32,7 @@ public class Ads : object {
 
     protected static void enable_log_system(bool condition){
         debug_ads = condition;
-        ads_log(" ads system enabled? "+enable_ads);
+        ads_log(" ads logs enabled? "+debug_ads);
     }
 
     private static bool IsAdsAllowed(){

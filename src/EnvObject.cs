@@ -303,8 +303,8 @@ public class EnvObject : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Delay 0 still waits a frame, but reposition sets isActive true right away, so only the
-	/// potato bulb's 3 s delay matters.
+	/// Delay 0 still waits a frame, so most objects turn active on the frame after they are
+	/// placed; the potato bulb waits 3 s.
 	/// </summary>
 	IEnumerator toggleActive(float p_delay)
 	{
@@ -521,8 +521,6 @@ public class EnvObject : MonoBehaviour
 		// Clear any offset left on the child by a previous animation before placing the object.
 		objectChild.transform.localPosition = Vector3.zero;
 		myTransform.position = origin;
-		// Active from the moment it is placed regardless of type.
-		isActive = true;
 	}
 
 	/// <summary>

@@ -515,9 +515,7 @@ public class GameController : MonoBehaviour {
 			SoundHandler.Instance.PlaySFX(SoundHandler.SFX.camera_shutter, 1f);
 			
 			AnalyticsHandler.Instance.LogEvent("FREQ_DeathCause_B" + MenuController.Instance.buildIndex.ToString(), "Death Cause", "Caught");
-			// This event key is spelled "FEQ_", unlike the "FREQ_" used in continueFall, so the
-			// two paths report under separate names.
-			AnalyticsHandler.Instance.LogEvent("FEQ_DeathArea_B" + MenuController.Instance.buildIndex.ToString(), "Death at Floor", m_playerScript.floor_count < 0 ? "0" : m_playerScript.floor_count.ToString());
+			AnalyticsHandler.Instance.LogEvent("FREQ_DeathArea_B" + MenuController.Instance.buildIndex.ToString(), "Death at Floor", m_playerScript.floor_count < 0 ? "0" : m_playerScript.floor_count.ToString());
 		}
 	}
 
@@ -556,9 +554,7 @@ public class GameController : MonoBehaviour {
 	    else {
 	    	PopupManager.Instance.ShowOnIndex(16);
 	    }
-	    // This runs on both branches, so after a failed purchase the label shows the unchanged
-	    // cost without the "/ " prefix that checkIfSave writes.
-	    saveMeCostText.text = saveMeCost.ToString();
+	    saveMeCostText.text = "/ " + saveMeCost.ToString();
 	}
 
 	public IEnumerator goParachute() {

@@ -803,7 +803,7 @@ public class MenuController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Call at the end of a run. A tie counts as a new hiscore and saves again. floorCount goes
+    /// Call at the end of a run. Only a score above the hiscore is saved. floorCount goes
     /// back to 0 here, so BackToMenu and ResetUI show the count from before this call.
     /// </summary>
     public void setBuildingScore(int p_score)
@@ -811,7 +811,7 @@ public class MenuController : MonoBehaviour {
         int bldg_hiscore = highscoreList[(int)buildingType];
         int bldg_floorscore = highFloorList[(int)buildingType];
         //Check High Score
-        if (p_score >= bldg_hiscore)
+        if (p_score > bldg_hiscore)
         {
             highscoreList[(int)buildingType] = p_score;
             buildingStats.hiscore = p_score;

@@ -312,7 +312,7 @@ public class PantyManager : MonoBehaviour
         specialPantyList.Clear();
         spawnSpecialList.Clear();
 
-        spawnSpecialStatsList.Clear();
+        specialPantyStatsList.Clear();
         spawnSpecialStatsList.Clear();
     }
 

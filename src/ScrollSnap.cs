@@ -157,8 +157,7 @@ public class ScrollSnap : MonoBehaviour , IDragHandler , IBeginDragHandler , IEn
 			// Each page sits one child width plus 5% further left. Example: a width of 200 gives x
 			// offsets of 0, -210 and -420.
 			_v2SnapPos.x -= m_rtScrollRectContent.GetChild( i ).GetComponent<RectTransform> ().sizeDelta.x * 1.05f * i;
-			// Uses the world position y, not the anchored y read above.
-			_v2SnapPos.y = m_rtScrollRectContent.GetComponent<RectTransform> ().position.y;
+			_v2SnapPos.y = _yPos;
 
 			m_lv2SnapPos.Add( _v2SnapPos );
 		}

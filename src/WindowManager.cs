@@ -390,7 +390,7 @@ public class WindowManager : MonoBehaviour {
             }else
             {
                 iter = 0;
-                windowId -= 3;
+                windowId -= 4;
                 if (iter != col)
                 {
                     if (this.windowList[windowId].GetComponentInChildren<Window>().getActive == true)
