@@ -171,7 +171,7 @@ class GameScene {
 	/// another, "shop" for the shop, "equip" for the inventory, "regular" for the rest.
 	/// </summary>
 	void Popups() {
-		popups = Obj("Popups", canvas, true, typeof(Animator));
+		popups = Obj("PopupManager", canvas, true, typeof(Animator));
 		var medium = new HashSet<PopupManager.POPUP> {
 			PopupManager.POPUP.upgradeConfirmPanel, PopupManager.POPUP.insufficientPanel, PopupManager.POPUP.buySlotPanel,
 			PopupManager.POPUP.buyPantyPointsPanel, PopupManager.POPUP.deleteSlotPanel, PopupManager.POPUP.pantyObtainedPanel,
