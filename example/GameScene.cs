@@ -168,7 +168,8 @@ class GameScene {
 
 	/// <summary>
 	/// The panels in PopupManager.POPUP order, each with its key: "medium" for the panels shown over
-	/// another, "shop" for the shop, "equip" for the inventory, "regular" for the rest.
+	/// another, "shop" for the shop, "equip" for the inventory, "regular" for the rest. The panel
+	/// that continues a purchase leaves the shop open, whose handler hears the purchase.
 	/// </summary>
 	void Popups() {
 		popups = Obj("PopupManager", canvas, true, typeof(Animator));
@@ -178,7 +179,7 @@ class GameScene {
 			PopupManager.POPUP.pantyPurchasedPanel, PopupManager.POPUP.rejectPantyPanel, PopupManager.POPUP.OutOfGrannyPanty,
 			PopupManager.POPUP.ConfirmBuyGP, PopupManager.POPUP.GainGP, PopupManager.POPUP.NoVideoPanel, PopupManager.POPUP.GainPP,
 			PopupManager.POPUP.optionsPanel, PopupManager.POPUP.pantyInfoPanel, PopupManager.POPUP.gpInfoPanel,
-			PopupManager.POPUP.maxGPPanel, PopupManager.POPUP.maxPPPanel, PopupManager.POPUP.continuePurchasePanel };
+			PopupManager.POPUP.maxGPPanel, PopupManager.POPUP.maxPPPanel };
 		panels = new List<GameObject>();
 		foreach (PopupManager.POPUP p in Enum.GetValues(typeof(PopupManager.POPUP))) {
 			GameObject panel = Obj(p.ToString(), popups, false);
@@ -264,6 +265,7 @@ class GameScene {
 			Child<Text>(counter, "CounterText" + b);
 			counters.Add(counter);
 		}
+		parent.transform.position = new Vector3(0f, 32.8f, 0f);
 	}
 
 	void Shop() {

@@ -84,6 +84,14 @@ public abstract class GameTest : IDisposable {
 	}
 
 	/// <summary>
+	/// A saved table as the game would have left it: the bundled one, edited.
+	/// </summary>
+	protected void SaveTable(string name, Func<string, string> edit) {
+		Directory.CreateDirectory(saveDir);
+		File.WriteAllText(Path.Combine(saveDir, name + ".xml"), edit(Bundled(name)));
+	}
+
+	/// <summary>
 	/// Saved pockets as the game would have left them, from the bundled table edited.
 	/// </summary>
 	protected void SaveSlots(Action<SlotData[]> edit) {

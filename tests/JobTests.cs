@@ -209,9 +209,12 @@ public class JobTests : GameTest {
 		Assert.True(Shown("Collection0"));
 		Assert.Equal("1/5", Text("CounterText0"));
 
-		Run("call PantyItem0_1 pantySelect 1");
+		Run("drag Collection0 -300", "wait 1");
 		Assert.True(Shown("descriptionPanel"));
 		Assert.Equal("Rubber Ducky Panty", Text("DescTitle"));
+		Vector2 page = ((RectTransform)Host.Find("Content0").transform).anchoredPosition;
+		Assert.InRange(page.x, -211.3f, -208.7f);
+		Assert.Equal(0f, page.y);
 
 		Run("call PantyItem0_0 pantySelect 0");
 		Assert.True(Shown("upgradePanel"));
