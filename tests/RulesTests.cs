@@ -271,4 +271,92 @@ public class RulesTests : GameTest {
 		Run("wait 0.2");
 		Assert.False(bulb.gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void Tables_ResolveEveryIdTheScriptsLookUp() {
+		StartAtMenu();
+		DataManager data = DataManager.Instance;
+		string[] headgear = { "angel", "rubber_ducky", "penguin", "galaxy", "piggy", "origami", "sakura", "paint", "robot", "pirate", "butterfly", "polka", "police", "alien", "sheriff" };
+		PowerupContainer powerups = PowerupContainer.LoadFromText(SavedTable("powerups"));
+		for (int i = 0; i < 15; i++) {
+			string id = "panty_" + i / 5 + "_" + i % 5;
+			Assert.Equal(headgear[i], data.getPantyData(id).p_id);
+			Assert.Equal(i, data.getPantyDataByName(headgear[i]).index);
+			Assert.Equal(headgear[i], data.getPantyStatsData(id).p_id);
+			PowerupData powerup = powerups.Powerups.Single(p => p.id == headgear[i]);
+			Assert.Equal(i, powerup.index);
+			Assert.InRange(powerup.basePowerIndex, 1, 5);
+		}
+		for (int b = 0; b < 3; b++) {
+			BuildingContainer.BuildingData building = data.getBuildingData("building_" + b);
+			Assert.NotNull(data.getStatsData("building_" + b));
+			Assert.True(building.floors.Length >= 4 && building.floors[0].level == 0 && building.floors.Last().isMax);
+			Assert.All(building.floors, f => Assert.All(f.residents, r => Assert.InRange(r.id, 0, 7)));
+		}
+		foreach (string id in new[] { "babes", "tyke", "smelly_dude", "school_girl", "crying_baby", "classic", "special", "grandma", "pigeon", "flower_pot" }) {
+			Assert.NotNull(data.getTutorialData(id));
+			Assert.NotNull(Resources.Load("Tutorial/iconTut_" + id, typeof(Sprite)));
+		}
+		Assert.Equal("default", data.slotList[0].p_id);
+		Assert.Equal(3, data.slotList.Count(s => s.available));
+	}
+
+	[Fact]
+	public void Scoring_NoticesANewHighScoreDoublesWithTheDoublerPaysEveryFiftyFloorsAndChargesBriefs() {
+		SaveTable("buildingStats", xml => xml.Replace("<hiscore>0</hiscore>", "<hiscore>5</hiscore>"));
+		SaveSlots(slots => {
+			slots[0].equipped = false;
+			slots[1].p_id = "piggy";
+			slots[1].set = slots[1].equipped = true;
+		});
+		StartRun();
+		Assert.Equal(10, Steer(Spawned<Panty>(p => p.type <= Panty.TYPE.normal_2, 10f).gameObject, 20f));
+		Assert.Equal("New high score!", Text("NotificationText"));
+
+		Player.Instance.floor_count = 49;
+		int gained = 0;
+		for (int i = 0; i < 20 && Player.Instance.floor_count < 50; i++) {
+			CloseTutorial();
+			int before = GameController.Instance.score;
+			Run("swipe up", "wait 0.5");
+			gained = GameController.Instance.score - before;
+		}
+		Assert.Equal(50, Player.Instance.floor_count);
+		Assert.InRange(gained, 100, 110);
+		Assert.True(Shown("BonusPanty"));
+
+		Run("call Player activatePowerup");
+		Assert.Equal(2, GameController.Instance.mult);
+		Assert.Equal(20, Steer(Spawned<Panty>(p => p.type <= Panty.TYPE.normal_2, 10f).gameObject, 20f));
+		Assert.True(Climb(() => GameController.Instance.mult == 1, 10f));
+		int score = GameController.Instance.score;
+		EnvObjectManager.Instance.generateObject(Player.Instance.transform.position + new Vector3(0f, 0.4f, 0f), EnvObject.TYPE.smelly_brief);
+		Run("wait 0.2");
+		Assert.Equal(score - 20, GameController.Instance.score);
+	}
+
+	[Fact]
+	public void SpecialPantyWithFullPockets_OffersAPocketBoughtInTheRun() {
+		SavePantyStats(stats => stats[0].pChance = 100);
+		SaveSlots(slots => {
+			slots[1].p_id = "penguin";
+			slots[2].p_id = "galaxy";
+			slots[1].set = slots[2].set = true;
+		});
+		StartRun();
+		Panty special = null;
+		Assert.True(Climb(() => (special = EngineHost.SceneObjects.Select(o => o.GetComponent<Panty>())
+			.FirstOrDefault(p => p != null && p.getActive && p.type == Panty.TYPE.angel)) != null, 40f));
+		Steer(special.gameObject, 20f);
+		Assert.True(WaitUntil(() => Shown("outOfSlotsPanel"), 3f));
+		Assert.Equal("500", Text("OutOfSlotsCost"));
+		Assert.True(DataManager.Instance.getPantyStatsData("panty_0_0").locked);
+
+		MenuController.Instance.pPoints = 600;
+		Run("call MenuController checkPointsInGameForSlot");
+		Assert.True(Shown("pantyObtainedPanel"));
+		Assert.Equal("angel", DataManager.Instance.slotList[3].p_id);
+		Assert.False(DataManager.Instance.getPantyStatsData("panty_0_0").locked);
+		Assert.Equal(100, MenuController.Instance.pPoints);
+	}
 }
