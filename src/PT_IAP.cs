@@ -42,7 +42,7 @@ public class PT_IAP {
     private static void ProductsReceivedEvent(List<GooglePurchase> p_purchases, List<GoogleSkuInfo> p_skus){
         List<IAPProduct> products = new List<IAPProduct>();
         foreach(GoogleSkuInfo sku in p_skus){
-            products.Add(new IAPProduct { productId = sku.productId, title = sku.title, price = sku.price, currencyCode = sku.priceCurrencyCode });
+            products.Add(new IAPProduct { productId = sku.productId, price = sku.price, currencyCode = sku.priceCurrencyCode });
         }
         ShopHandler.Instance.setShopPrices(products);
     }

@@ -10,7 +10,6 @@ namespace Prime31
 {
 	public class GoogleSkuInfo {
 		public string productId;
-		public string title;
 		public string price;
 		public string priceCurrencyCode;
 
@@ -33,7 +32,6 @@ namespace Prime31
 	/// </summary>
 	public class IAPProduct {
 		public string productId;
-		public string title;
 		public string price;
 		public string currencyCode;
 	}

@@ -3,28 +3,9 @@
 // rewarded and closed, as a watched video does.
 using System;
 
-public class SupersonicError {
-	private readonly int code;
-	private readonly string description;
+public class SupersonicError {}
 
-	public SupersonicError(int code, string description) {
-		this.code = code;
-		this.description = description;
-	}
-
-	public int getCode() { return code; }
-	public string getDescription() { return description; }
-}
-
-public class SupersonicPlacement {
-	private readonly string placementName;
-
-	public SupersonicPlacement(string placementName) {
-		this.placementName = placementName;
-	}
-
-	public string getPlacementName() { return placementName; }
-}
+public class SupersonicPlacement {}
 
 public static class SupersonicEvents {
 	public static event Action onRewardedVideoInitSuccessEvent;
@@ -67,11 +48,11 @@ public class SupersonicAgent {
 	}
 
 	public void showRewardedVideo() {
-		showRewardedVideo("DefaultRewardedVideo");
+		if (videoReady) SupersonicEvents.Watched(new SupersonicPlacement());
 	}
 
 	public void showRewardedVideo(string placementName) {
-		if (videoReady) SupersonicEvents.Watched(new SupersonicPlacement(placementName));
+		showRewardedVideo();
 	}
 }
 

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+	public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
 
 	public struct AnimatorStateInfo {
 		private readonly string state;
@@ -56,10 +56,6 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value) {
 			bools[name] = value;
-		}
-
-		public bool GetBool(string name) {
-			return bools.TryGetValue(name, out bool value) && value;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {

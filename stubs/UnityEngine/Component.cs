@@ -13,24 +13,8 @@ namespace UnityEngine
 			get { return gameObject.transform; }
 		}
 
-		public string tag {
-			get { return gameObject.tag; }
-		}
-
 		public T GetComponent<T>() {
 			return gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(string type) {
-			return gameObject.GetComponent(type);
-		}
-
-		public T GetComponentInChildren<T>() {
-			return gameObject.GetComponentInChildren<T>();
-		}
-
-		public T GetComponentInParent<T>() {
-			return gameObject.GetComponentInParent<T>();
 		}
 	}
 
@@ -46,7 +30,7 @@ namespace UnityEngine
 			set {
 				if (m_Enabled == value) return;
 				m_Enabled = value;
-				Engine.EnabledChanged(this);
+				Engine.Sync(this);
 			}
 		}
 	}
@@ -108,7 +92,7 @@ namespace UnityEngine
 	/// World position is the parent's position plus the local position; rotation and scale are
 	/// kept but do not move children.
 	/// </summary>
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		private Vector3 local;
 		private Transform parentField;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -138,7 +122,7 @@ namespace UnityEngine
 				parentField = value;
 				if (value != null) value.children.Add(this);
 				position = world;
-				if (wasActive != gameObject.activeInHierarchy) Engine.ActivationChanged(gameObject, !wasActive);
+				if (wasActive != gameObject.activeInHierarchy) Engine.Wake(gameObject);
 			}
 		}
 
@@ -156,10 +140,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) {
 			return children[index];
-		}
-
-		public IEnumerator GetEnumerator() {
-			return children.GetEnumerator();
 		}
 
 		public void Translate(Vector3 translation) {

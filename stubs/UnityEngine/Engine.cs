@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -95,14 +94,6 @@ namespace UnityEngine
 			foreach (GameObject go in Tree(root).ToList()) {
 				foreach (Component c in go.components.ToArray()) Sync(c);
 			}
-		}
-
-		internal static void ActivationChanged(GameObject root, bool nowActive) {
-			Wake(root);
-		}
-
-		internal static void EnabledChanged(Behaviour b) {
-			Sync(b);
 		}
 
 		internal static void Destroy(GameObject root) {

@@ -49,10 +49,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		public override string ToString() {
-			return name + " (" + GetType().Name + ")";
-		}
-
 		/// <summary>
 		/// Copies a game object (or a component's game object) with its children and components:
 		/// serialized fields are copied, and references into the copied hierarchy point at the copy.
@@ -70,16 +66,6 @@ namespace UnityEngine
 			copy.transform.localRotation = rotation;
 			Engine.Wake(copy);
 			return original is Component ? (Object)map[original] : copy;
-		}
-
-		public static T Instantiate<T>(T original) where T : Object {
-			GameObject source = original is Component c ? c.gameObject : original as GameObject;
-			return (T)Instantiate(original, source.transform.position, source.transform.localRotation);
-		}
-
-		public static void Destroy(Object o) {
-			GameObject go = o is Component c ? c.gameObject : o as GameObject;
-			if (go) Engine.Destroy(go);
 		}
 
 		private static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map) {
@@ -145,8 +131,6 @@ namespace UnityEngine
 
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") {}
-
 		/// <summary>
 		/// A RectTransform among the types replaces the plain Transform, as on a UI object.
 		/// </summary>
@@ -158,10 +142,6 @@ namespace UnityEngine
 			foreach (Type t in types) {
 				if (t != typeof(RectTransform)) AddComponent(t);
 			}
-		}
-
-		public GameObject gameObject {
-			get { return this; }
 		}
 
 		public bool activeSelf {
@@ -176,7 +156,7 @@ namespace UnityEngine
 			if (activeSelfField == value) return;
 			bool before = activeInHierarchy;
 			activeSelfField = value;
-			if (before != activeInHierarchy) Engine.ActivationChanged(this, !before);
+			if (before != activeInHierarchy) Engine.Wake(this);
 		}
 
 		internal void Attach(Component c) {

@@ -27,8 +27,8 @@ namespace UnityEngine
 		/// </summary>
 		public static Camera main {
 			get {
-				if (!mainCamera || !mainCamera.isOn || mainCamera.tag != "MainCamera") {
-					mainCamera = Engine.All<Camera>().FirstOrDefault(c => c.isOn && c.tag == "MainCamera");
+				if (!mainCamera || !mainCamera.isOn || mainCamera.gameObject.tag != "MainCamera") {
+					mainCamera = Engine.All<Camera>().FirstOrDefault(c => c.isOn && c.gameObject.tag == "MainCamera");
 				}
 				return mainCamera;
 			}
@@ -52,15 +52,7 @@ namespace UnityEngine
 	}
 
 	public class ParticleSystem : Component {
-		public bool isPlaying { get; private set; }
-
-		public void Play() {
-			isPlaying = true;
-		}
-
-		public void Stop() {
-			isPlaying = false;
-		}
+		public void Play() {}
 	}
 
 	/// <summary>

@@ -64,9 +64,9 @@ namespace UnityEngine
 		public static int height { get; internal set; } = 1280;
 	}
 
-	public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application {
 		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;

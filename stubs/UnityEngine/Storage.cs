@@ -83,10 +83,6 @@ namespace UnityEngine
 
 	public class TextAsset : Object {
 		public byte[] bytes { get; internal set; }
-
-		public string text {
-			get { return Encoding.UTF8.GetString(bytes); }
-		}
 	}
 
 	/// <summary>
