@@ -28,7 +28,6 @@ public class CameraController : MonoBehaviour {
 	}
 
 	public void startShake() {
-		StopCoroutine("shake");
 		StartCoroutine("shake");
 	}
 
