@@ -11,7 +11,7 @@ using static Scenes;
 class GameScene {
 	readonly List<MonoBehaviour> scripts = new List<MonoBehaviour>();
 
-	GameObject camera, target, mask, player, canvas, buildings, bogartMenu, bogart, notifications, popups, shopPanel, equipPanel;
+	GameObject target, mask, player, canvas, buildings, bogartMenu, bogart, notifications, popups, shopPanel, equipPanel;
 	List<GameObject> canvasList, panels, buildingObjects, collections, counters;
 	List<Text> pointsTexts, grannyTexts;
 	Animator uiAnimator;
@@ -44,7 +44,7 @@ class GameScene {
 	}
 
 	public void Build() {
-		camera = Obj("Main Camera", null, true, typeof(Camera));
+		GameObject camera = Obj("Main Camera", null, true, typeof(Camera));
 		camera.tag = "MainCamera";
 		camera.GetComponent<Camera>().orthographicSize = 11f;
 		camera.transform.position = new Vector3(0f, 0f, -10f);

@@ -82,7 +82,7 @@ namespace UnityEngine
 				m.awoken = true;
 				Send(m, "Awake");
 			}
-			bool on = active && b.enabled && (m == null || m.awoken);
+			bool on = active && b.enabled;
 			if (on != b.isOn) {
 				b.isOn = on;
 				if (m != null) Send(m, on ? "OnEnable" : "OnDisable");
