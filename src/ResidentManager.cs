@@ -76,8 +76,7 @@ public class ResidentManager : MonoBehaviour
             // forever if every entry has the excluded type.
             while(currResidentList[res] == Resident.TYPE.smelly_dude)
             {
-                index = UnityEngine.Random.Range(0, currResidentList.Count);
-                res = index;
+                res = UnityEngine.Random.Range(0, currResidentList.Count);
             }
         }
 
@@ -86,8 +85,7 @@ public class ResidentManager : MonoBehaviour
         {
             while (currResidentList[res] == Resident.TYPE.crying_baby)
             {
-                index = UnityEngine.Random.Range(0, currResidentList.Count);
-                res = index;
+                res = UnityEngine.Random.Range(0, currResidentList.Count);
             }
         }
 
@@ -137,8 +135,7 @@ public class ResidentManager : MonoBehaviour
                 //re-roll here
                 while (currResidentList[res] == Resident.TYPE.crying_baby)
                 {
-                    index = UnityEngine.Random.Range(0, currResidentList.Count); //choose new index
-                    res = index; //update the result check
+                    res = UnityEngine.Random.Range(0, currResidentList.Count); //choose new resident, the drawn index stays
                 }
             }
         }

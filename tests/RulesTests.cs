@@ -162,6 +162,21 @@ public class RulesTests : GameTest {
 	}
 
 	[Fact]
+	public void Residents_ReRolledForAWindowWithAnObjectArePlacedAndUseUpOnlyTheDrawnSlot() {
+		StartRun();
+		ResidentManager.Instance.setResidents(new[] { 4, 0 }.Select(id => new BuildingContainer.ResidentData { id = id }).ToArray());
+		var validChoices = (List<int>)typeof(ResidentManager).GetField("validChoices", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ResidentManager.Instance);
+		List<GameObject> windows = WindowManager.Instance.windows;
+		for (int i = 0; i < 2; i++) {
+			windows[i].GetComponentInChildren<Window>().bonusObjectSet = true;
+			Resident resident = ResidentManager.Instance.generateResident(windows[i].transform.position, windows[i], i, false).GetComponent<Resident>();
+			Assert.Equal(Resident.TYPE.granny, resident.type);
+			Assert.Equal(windows[i].transform.position.x + 0.05f, resident.transform.position.x, 3);
+			Assert.Equal(i == 0 ? 1 : 2, validChoices.Count);
+		}
+	}
+
+	[Fact]
 	public void Popups_AreRoutedByTheirKey() {
 		StartAtMenu();
 		Run("call PopupManager ShowOnIndex 10");
