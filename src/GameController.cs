@@ -819,6 +819,7 @@ public class GameController : MonoBehaviour {
         MenuController.Instance.setBuildingScore(GAME_SCORE);
 
 		DataManager.Instance.setFloorList(MenuController.Instance.buildIndex);
+		PantyManager.Instance.initSpecialPanties(MenuController.Instance.buildIndex);
 		DataManager.Instance.maxFloor = false;
 
 		AnalyticsHandler.Instance.LogEvent("COUNT_PantyPointsPerGame", "Panty Points", PANTIES_PER_GAME.ToString());

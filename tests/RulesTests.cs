@@ -86,6 +86,14 @@ public class RulesTests : GameTest {
 	}
 
 	[Fact]
+	public void RestartedRun_StillOffersTheBuildingsLockedPanties() {
+		SavePantyStats(stats => stats[0].pChance = 100);
+		StartRun();
+		Run("call GameController pauseGame", "call GameController PrepareRestart", "wait 2", "swipe up");
+		Assert.True(Climb(() => EngineHost.SceneObjects.Any(o => o.GetComponent<Panty>() is Panty p && p.getActive && p.type == Panty.TYPE.angel), 90f));
+	}
+
+	[Fact]
 	public void ScoreAndPoints_AreCappedAndFloored() {
 		StartRun();
 		GameController game = GameController.Instance;
