@@ -984,7 +984,7 @@ public class MenuController : MonoBehaviour {
 
             PantyManager.Instance.initSpecialPanties(MenuController.Instance.buildIndex);
 
-            PopupManager.Instance.ShowSubPopup(11);
+            PopupManager.Instance.ShowSubPopup(13);
         }
     }
 

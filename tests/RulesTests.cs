@@ -377,7 +377,8 @@ public class RulesTests : GameTest {
 
 		MenuController.Instance.pPoints = 600;
 		Run("call MenuController checkPointsInGameForSlot");
-		Assert.True(Shown("pantyObtainedPanel"));
+		Assert.True(Shown("pantyPurchasedPanel"));
+		Assert.False(Shown("pantyObtainedPanel"));
 		Assert.Equal("angel", DataManager.Instance.slotList[3].p_id);
 		Assert.False(DataManager.Instance.getPantyStatsData("panty_0_0").locked);
 		Assert.Equal(100, MenuController.Instance.pPoints);
