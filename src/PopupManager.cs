@@ -618,6 +618,7 @@ public class PopupManager : MonoBehaviour {
         }
         else if (slot.set) {
             slotPopup_title.text = slot.name;
+            slotPopup_desc.text = slot.description;
             slotPopup_effect.text = slot.effect;
         }
         else if (slot.available) {

@@ -248,7 +248,7 @@ public class SlotItemManager : MonoBehaviour
             this.ArrangePantyItems();
 
             AnalyticsHandler.Instance.LogEvent("DEL_Item",
-            "Panty Headgear", currentSlotData.name);
+            "Panty Headgear", pData.name);
 
             AnalyticsHandler.Instance.LogSimpleEvent("FREQ_DeleteHeadgearPanty");
         }

@@ -258,7 +258,8 @@ public class Window : MonoBehaviour {
     }
 
     /// <summary>
-    /// Unlike closeWindow, this does not reset the resident or light and does not clear isActive.
+    /// Unlike closeWindow, this does not reset the resident or light; like idle, it clears isActive
+    /// and isOpening.
     /// </summary>
     public void reset(){
 
@@ -271,6 +272,8 @@ public class Window : MonoBehaviour {
         
         canSpawn = true;
         resident = null;
+        isActive = false;
+        isOpening = false;
 
         myTransform.position = Vector3.zero;
     }

@@ -156,6 +156,14 @@ public class RulesTests : GameTest {
 	}
 
 	[Fact]
+	public void RunLeftFromPauseWithAWindowOpen_LeavesNoWindowActiveForTheNextRun() {
+		StartRun();
+		Assert.NotNull(Spawned<Window>(w => w.getActive, 20f));
+		Run("call GameController pauseGame", "call GameController StartImageFade", "wait 1", "call Building0 SelectEnd", "wait 1.5");
+		Assert.DoesNotContain(WindowManager.Instance.windows, w => w.GetComponentInChildren<Window>().getActive);
+	}
+
+	[Fact]
 	public void Residents_AreChosenWithoutRepeatsUntilEveryTypeHasCome() {
 		StartRun();
 		ResidentManager.Instance.setResidents(new[] { 0, 1, 2, 3 }.Select(id => new BuildingContainer.ResidentData { id = id }).ToArray());
@@ -182,6 +190,24 @@ public class RulesTests : GameTest {
 			Assert.Equal(windows[i].transform.position.x + 0.05f, resident.transform.position.x, 3);
 			Assert.Equal(i == 0 ? 1 : 2, validChoices.Count);
 		}
+	}
+
+	[Fact]
+	public void Inventory_ASetPocketShowsItsDescriptionAndItsDeleteEventNamesTheDeletedPanty() {
+		SaveSlots(slots => {
+			slots[1].p_id = "angel";
+			slots[1].name = "Angel Panty";
+			slots[1].description = "Heavenly wings lift you skyward.";
+			slots[2].p_id = "rubber_ducky";
+			slots[2].name = "Rubber Ducky Panty";
+			slots[1].set = slots[2].set = true;
+		});
+		StartAtMenu();
+		Run("call SlotItemManager initializeSlotItems", "call Pocket1 setSlotData");
+		Assert.Equal("Heavenly wings lift you skyward.", Text("SlotText"));
+
+		Run("call SlotItemManager checkIfSet", "call SlotItemManager checkIfDelete");
+		Assert.Contains("DEL_Item {Panty Headgear=Angel Panty}", Output);
 	}
 
 	[Fact]
