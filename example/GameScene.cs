@@ -421,11 +421,15 @@ class GameScene {
 		GameObject light = Prefab("Light", "Untagged", typeof(SpriteRenderer), typeof(LightObj));
 		Set(Script<LightManager>("LightManager"), ("lightPrefab", Asset(light)));
 
+		GameObject Pooled(GameObject effect) {
+			Set(effect.GetComponent<ParticleSystem>(), ("stopAction", ParticleSystemStopAction.Disable));
+			return effect;
+		}
 		List<GameObject> Effects(string name, int count) => Enumerable.Range(0, count)
 			.Select(i => EngineHost.MakePrefab(Obj(name + i, null, true, typeof(ParticleSystem)))).ToList();
 		Set(Script<ParticleManager>("ParticleManager"),
 			("particlePrefabList", Enum.GetNames(typeof(ParticleManager.PARTICLE))
-				.Select(n => Asset(Prefab("Particle_" + n, "Untagged", typeof(ParticleSystem), typeof(Particle)))).ToList()),
+				.Select(n => Asset(Pooled(Prefab("Particle_" + n, "Untagged", typeof(ParticleSystem), typeof(Particle))))).ToList()),
 			("residentFxList", Effects("ResidentFX", 9)), ("objectFxList", Effects("ObjectFX", 9)));
 
 		Set(Script<BuildingManager>(buildings),

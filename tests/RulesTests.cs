@@ -211,6 +211,16 @@ public class RulesTests : GameTest {
 	}
 
 	[Fact]
+	public void ParticleEffects_EndAndTheirPooledObjectIsReused() {
+		StartAtMenu();
+		for (int i = 0; i < 2; i++) {
+			ParticleManager.Instance.generateParticle(Vector3.zero, ParticleManager.PARTICLE.generic_hit);
+			Run("wait 3");
+		}
+		Assert.Single(EngineHost.SceneObjects, o => o.GetComponent<Particle>()?.type == ParticleManager.PARTICLE.generic_hit);
+	}
+
+	[Fact]
 	public void Popups_AreRoutedByTheirKey() {
 		StartAtMenu();
 		Run("call PopupManager ShowOnIndex 10");

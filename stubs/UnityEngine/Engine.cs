@@ -187,7 +187,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// One frame in Unity's order: Start, triggers, Update, coroutines and invokes, animators,
-		/// LateUpdate, visibility, then any scene load that is due.
+		/// particle effects, LateUpdate, visibility, then any scene load that is due.
 		/// </summary>
 		internal static void Step(float seconds) {
 			frame++;
@@ -202,6 +202,7 @@ namespace UnityEngine
 			SendAll("Update", true);
 			RunCoroutines();
 			foreach (Animator a in All<Animator>()) a.Advance();
+			foreach (ParticleSystem p in All<ParticleSystem>()) p.Advance();
 			SendAll("LateUpdate", true);
 			Visibility();
 			LoadDue();

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's rendering, camera, particle and audio components: plain holders
-// of what the scripts set and read. Not Unity's code; nothing is drawn or played aloud.
+// of what the scripts set and read. Not Unity's code; nothing is drawn or played aloud. A played
+// particle effect only ends: after its duration, the stop action Disable deactivates its object.
 using System.Linq;
 
 namespace UnityEngine
@@ -51,8 +52,26 @@ namespace UnityEngine
 		}
 	}
 
+	public enum ParticleSystemStopAction { None, Disable }
+
+	/// <summary>
+	/// A played effect ends after its duration of game time (one second unless the scene gives
+	/// another); with the stop action Disable its object is then deactivated, as in Unity.
+	/// </summary>
 	public class ParticleSystem : Component {
-		public void Play() {}
+		[SerializeField] internal float duration = 1f;
+		[SerializeField] internal ParticleSystemStopAction stopAction;
+		private float endTime = float.PositiveInfinity;
+
+		public void Play() {
+			endTime = Time.time + duration;
+		}
+
+		internal void Advance() {
+			if (Time.time < endTime || !gameObject.activeInHierarchy) return;
+			endTime = float.PositiveInfinity;
+			if (stopAction == ParticleSystemStopAction.Disable) gameObject.SetActive(false);
+		}
 	}
 
 	/// <summary>
