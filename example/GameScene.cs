@@ -75,7 +75,7 @@ class GameScene {
 		canvasList = names.Select(n => Obj(n, canvas, !gameOnly.Contains(Enum.Parse<MenuController.UI>(n)), typeof(Button), typeof(Image))).ToList();
 		pointsTexts = new List<Text> {
 			Child<Text>(canvasList[(int)MenuController.UI.pointsMenu], "PantyPointsMenu"),
-			Child<Text>(canvasList[(int)MenuController.UI.pointsGame], "PantyPointsGame"),
+			Child<Text>(canvasList[(int)MenuController.UI.pointsGame], "GameScore"),
 			null, null };
 		grannyTexts = new List<Text> {
 			Child<Text>(canvasList[(int)MenuController.UI.grannyMenu], "GrannyMenu"),
@@ -192,6 +192,10 @@ class GameScene {
 		Image I(PopupManager.POPUP p, string name) => Child<Image>(P(p), name);
 		Toggle Tg(PopupManager.POPUP p, string name) => Child<Toggle>(P(p), name);
 
+		// The game hands a video's reward back to the save-me panel, so the video is offered there.
+		GameObject video = Obj("VideoButton", P(PopupManager.POPUP.OutOfGrannyPanty), true, typeof(Button));
+		Set(Script<AdAvailabilityChecker>(video), ("m_type", 2), ("m_adsEnabled", true));
+
 		GameObject upgradeButton = Obj("UpgradeButton", P(PopupManager.POPUP.upgradePanel), true, typeof(Button));
 		Set(Script<PopupManager>(popups),
 			("animator", popups.GetComponent<Animator>()),
@@ -283,8 +287,6 @@ class GameScene {
 			Set(item, ("itemProductID", products[i]), ("itemQuantity", quantities[i]));
 			prices.Add(Child<Text>(item.gameObject, "IAPPrice" + i));
 		}
-		GameObject video = Obj("VideoButton", shopPanel, true, typeof(Button));
-		Set(Script<AdAvailabilityChecker>(video), ("m_type", 2), ("m_adsEnabled", true));
 		Set(Script<ShopHandler>(shopPanel), ("scrollContentTransform", Obj("ShopContent", shopPanel).transform), ("m_iapPricesTextList", prices));
 	}
 
@@ -315,7 +317,7 @@ class GameScene {
 		Set(Script<GameController>("GameController"),
 			("target", target), ("mask", mask), ("player", player), ("bogartMenu", bogartMenu),
 			("bogartCollection", Find("BogartCollection")),
-			("gameScore", Child<Text>(canvasList[(int)MenuController.UI.pointsGame], "GameScore")),
+			("gameScore", pointsTexts[1]),
 			("notification", notifications.transform.GetChild(0).GetComponent<Animator>()),
 			("notificationContainer", notifications),
 			("endScreenText", notifications.transform.GetChild(3).GetComponent<Text>()),

@@ -9,9 +9,15 @@ using UnityEngine.UI;
 
 public static class Host {
 	/// <summary>
+	/// Out of focus, as on Android, the app gets no frames.
+	/// </summary>
+	static bool focused;
+
+	/// <summary>
 	/// Starts the game as Android with its saves in saveDir, from the given scene.
 	/// </summary>
 	public static void Start(string saveDir, int scene = 0) {
+		focused = true;
 		EngineHost.Reset(AppContext.BaseDirectory, saveDir, RuntimePlatform.Android);
 		Scenes.Register();
 		EngineHost.LoadScene(scene);
@@ -35,7 +41,7 @@ public static class Host {
 				case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
 				case "swipe": Swipe(words[1]); break;
 				case "key": EngineHost.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); EngineHost.Step(); break;
-				case "focus": EngineHost.Focus(bool.Parse(words[1])); EngineHost.Step(); break;
+				case "focus": focused = bool.Parse(words[1]); EngineHost.Focus(focused); if (focused) EngineHost.Step(); break;
 				case "drag": Drag(words[1], float.Parse(words[2], CultureInfo.InvariantCulture)); break;
 				case "call": Call(words[1], words[2].Split(' ', 2)); break;
 				case "show": Show(); break;
@@ -48,7 +54,7 @@ public static class Host {
 	}
 
 	public static void Wait(float seconds) {
-		for (int i = 0; i < Math.Round(seconds / EngineHost.FrameTime) && !EngineHost.QuitRequested; i++) EngineHost.Step();
+		for (int i = 0; i < Math.Round(seconds / EngineHost.FrameTime) && !EngineHost.QuitRequested && focused; i++) EngineHost.Step();
 	}
 
 	/// <summary>

@@ -127,7 +127,12 @@ public class JobTests : GameTest {
 		Assert.Equal(GameController.STATE.active, State);
 		Assert.Equal(1f, Time.timeScale);
 
-		Run("focus false", "focus true");
+		string floor = Text("FloorText");
+		float y = Host.Find("Target").transform.position.y;
+		Run("focus false", "wait 5");
+		Assert.Equal(floor, Text("FloorText"));
+		Assert.Equal(y, Host.Find("Target").transform.position.y);
+		Run("focus true");
 		Assert.Equal(GameController.STATE.paused, State);
 		Run("wait 3.1");
 		Assert.Equal(GameController.STATE.active, State);
@@ -254,15 +259,25 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void RewardedVideo_EnablesItsButtonAndGivesAGrannyPanty() {
-		StartAtMenu();
-		Run("call MenuController checkBeforeShopOpen");
+	public void RewardedVideo_IsOfferedWhenShortOfGrannyPantiesAndItsPantySavesTheRun() {
+		StartRun(godMode: false);
+		DataManager.Instance.updateGrannyPanty(0);
+		Assert.True(GetHit(60f));
+		Assert.True(WaitUntil(() => Shown("saveMePanel"), 4f));
+		Run("call GameController checkForParachute");
+		Assert.True(Shown("OutOfGrannyPanty") && Shown("VideoButton"));
 		Assert.True(Host.Find("VideoButton").GetComponent<UnityEngine.UI.Button>().interactable);
 		Run("call DataManager showRewardedVideoAd");
-		Assert.Equal(4, DataManager.Instance.grannyPanty);
 		Assert.True(Shown("GainGP"));
 		Assert.Equal("1", Text("GainGrannyQuantity"));
 		Assert.Contains("Flurry: FREQ_IncentivizedAds", Output);
+
+		Run("call shopPanel afterGain");
+		Assert.True(Shown("saveMePanel"));
+		Assert.Equal("1", Text("GrannyQuantity"));
+		Run("call GameController checkForParachute");
+		Assert.Equal(GameController.STATE.parachute, State);
+		Assert.Equal(0, DataManager.Instance.grannyPanty);
 	}
 
 	[Fact]

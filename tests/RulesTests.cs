@@ -278,7 +278,7 @@ public class RulesTests : GameTest {
 		StartAtMenu();
 		PT_Ads.EnableAds(false);
 		try {
-			Run("call MenuController checkBeforeShopOpen");
+			Run("call PopupManager ShowOnIndex 16");
 			Assert.False(Host.Find("VideoButton").GetComponent<UnityEngine.UI.Button>().interactable);
 			Assert.Contains("<Ads>  ads system enabled? False", Output);
 		}
