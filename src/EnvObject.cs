@@ -129,17 +129,12 @@ public class EnvObject : MonoBehaviour
 			{
 				isWalking = false;
 
-				// A cat chains hops until it is back near its origin; a pigeon simply vanishes
-				// when its flight ends.
+				// A cat chains hops until it is back near its origin; a pigeon is reset, which
+				// releases its window, when its flight ends.
 				if (objectType == TYPE.cat)
 					isCatBack(myTransform.position);
 				else
-				{
-					animator.enabled = false;
-
-					gameObject.SetActive(false);
-					isActive = false;
-				}
+					reset();
 			}
 		}
 	}

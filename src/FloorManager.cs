@@ -34,6 +34,7 @@ public class FloorManager : MonoBehaviour
     
     List<GameObject> floorList;
 	List<GameObject> tempFloorList;
+    List<GameObject> startingFloorList = new List<GameObject>();
 
     GameObject tempObj;
 
@@ -161,9 +162,8 @@ public class FloorManager : MonoBehaviour
     {
         if (GameController.Instance.state == GameController.STATE.active || GameController.Instance.state == GameController.STATE.boost)
         {
-            // Always takes element 0 while the list shrinks, so with 2 floors queued only the
-            // first is moved per pass; i rises as Count falls.
-            for (int i = 0; i < tempFloorList.Count; i++)
+            // Moves every queued floor up, lowest first.
+            while (tempFloorList.Count > 0)
             {
                 tempObj = tempFloorList[0];
 
@@ -183,7 +183,8 @@ public class FloorManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Drops the four lowest floors from rotation without queuing them for reuse.
+    /// Drops the four lowest floors from rotation without queuing them for reuse; ResetFloors
+    /// brings them back for the next run.
     /// </summary>
     public void returnStartingFloors()
     {
@@ -192,6 +193,7 @@ public class FloorManager : MonoBehaviour
             tempObj = floorList[0];
 
             floorList.Remove(tempObj);
+            startingFloorList.Add(tempObj);
             
             tempObj.GetComponent<Floor>().active = true;
             tempObj.SetActive(false);
@@ -218,8 +220,8 @@ public class FloorManager : MonoBehaviour
 	}
 
     /// <summary>
-    /// Queued floors are folded back first so every object is hidden and reused by the next
-    /// generateInitialFloors.
+    /// Queued and dropped starting floors are folded back first so every object is hidden and
+    /// reused by the next generateInitialFloors.
     /// </summary>
     public void ResetFloors()
     {
@@ -229,6 +231,8 @@ public class FloorManager : MonoBehaviour
         {
             floorList.Add(tempFloorList[i]);
         }
+        floorList.AddRange(startingFloorList);
+        startingFloorList.Clear();
 
         foreach (GameObject floor in floorList)
         {

@@ -258,11 +258,12 @@ public class Window : MonoBehaviour {
     }
 
     /// <summary>
-    /// Unlike closeWindow, this does not reset the resident or light; like idle, it clears isActive
-    /// and isOpening.
+    /// Unlike closeWindow, this does not reset the resident or light; like idle, it stops a pending
+    /// slide-down and clears isActive and isOpening.
     /// </summary>
     public void reset(){
 
+        StopAllCoroutines();
         gameObject.GetComponent<SpriteRenderer>().color = new Color (1f,1f,1f,1f);
 
         gameObject.GetComponent<Animator>().Play("windowSlide_idle");
@@ -279,9 +280,11 @@ public class Window : MonoBehaviour {
     }
 
     /// <summary>
-    /// The resident and light are reset first; the slide-down only plays if the window was open.
+    /// The resident and light are reset first, and a pending slide-down is stopped; the slide-down
+    /// only plays if the window was open.
     /// </summary>
     public void closeWindow(){
+        StopAllCoroutines();
         stopWindowOpen();
         gameObject.GetComponent<SpriteRenderer>().color = new Color (1f,1f,1f,1f);
 

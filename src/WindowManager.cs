@@ -27,6 +27,7 @@ public class WindowManager : MonoBehaviour {
     private Player playerScript;
 
     private List<GameObject> windowList;
+    private List<GameObject> startingWindowList = new List<GameObject>();
     private Vector3 lastWindowPos;
     private GameObject window;
     /// <summary>
@@ -242,8 +243,8 @@ public class WindowManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Takes the bottom 16 slides, four rows, out of windowList and deactivates them; later
-    /// recycling, reinit and resetWindows no longer reach them.
+    /// Takes the bottom 16 slides, four rows, out of windowList and deactivates them; recycling
+    /// no longer reaches them, and resetWindows puts them back for the next run.
     /// </summary>
     public void returnStartingWindows()
     {
@@ -251,6 +252,7 @@ public class WindowManager : MonoBehaviour {
         {
             GameObject tempWindow = this.windowList[0];
             this.windowList.Remove(tempWindow);
+            this.startingWindowList.Add(tempWindow);
             tempWindow.GetComponentInChildren<Window>().reset();
             tempWindow.SetActive(false);
         }
@@ -314,7 +316,8 @@ public class WindowManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Deactivates every slide, locks spawning and restores the 1 to 2 second timer range.
+    /// Deactivates every slide and lists the dropped starting rows again, already reset and
+    /// inactive; locks spawning and restores the 1 to 2 second timer range.
     /// </summary>
     public void resetWindows()
     {
@@ -326,6 +329,8 @@ public class WindowManager : MonoBehaviour {
             slide.GetComponentInChildren<Window>().reset();
             slide.SetActive(false);
         }
+        this.windowList.AddRange(this.startingWindowList);
+        this.startingWindowList.Clear();
 
         bogart.GetComponent<Player>().resetPlayer();
         this.generatorLocked = true;

@@ -113,6 +113,13 @@ public abstract class GameTest : IDisposable {
 	}
 
 	/// <summary>
+	/// Marks the tutorials of the first floors seen, so that none pauses the run.
+	/// </summary>
+	protected static void SkipTutorials() {
+		foreach (string tutorial in new[] { "resident_babes", "object_pigeon", "classic", "grandma" }) PlayerPrefs.SetInt("tutorial_" + tutorial, 1);
+	}
+
+	/// <summary>
 	/// What the tutorial popup's button does.
 	/// </summary>
 	protected void CloseTutorial() {
@@ -135,14 +142,16 @@ public abstract class GameTest : IDisposable {
 	}
 
 	/// <summary>
-	/// Steers the player to the target's window until the target is gone; gives the score gained
-	/// in the step that took it, or null when the time is up first.
+	/// Steers the player to the target's window until the target is gone, or pooled and placed
+	/// again elsewhere within the step; gives the score gained in the step that took it, or null
+	/// when the time is up first.
 	/// </summary>
 	protected int? Steer(GameObject target, float seconds) {
 		for (float t = 0f; t < seconds; t += 0.2f) {
 			int score = GameController.Instance.score;
-			StepToward(target.transform.position);
-			if (!target.activeInHierarchy) return GameController.Instance.score - score;
+			Vector3 position = target.transform.position;
+			StepToward(position);
+			if (!target.activeInHierarchy || !target.transform.position.Equals(position)) return GameController.Instance.score - score;
 		}
 		return null;
 	}

@@ -79,6 +79,7 @@ public class JobTests : GameTest {
 		Assert.NotNull(panty);
 		Assert.Equal(10, Steer(panty.gameObject, 20f));
 		Assert.True(Camera.main.transform.position.y > cameraY + 3f);
+		Assert.NotNull(Spawned<Resident>(r => true, 10f));
 		Resident[] residents = EngineHost.SceneObjects.Select(o => o.GetComponent<Resident>()).Where(r => r != null).ToArray();
 		Assert.NotEmpty(residents);
 		Assert.All(residents, r => Assert.Contains(r.type, new[] { Resident.TYPE.granny, Resident.TYPE.babe0 }));

@@ -140,7 +140,8 @@ public class RulesTests : GameTest {
 	[Fact]
 	public void WindowGrid_StaysInRowsOfFourAsRowsAreRecycledAndIsLaidAgainNextRun() {
 		StartRun();
-		Climb(() => FloorManager.Instance.lastPos > 110f, 30f);
+		var queuedFloors = (List<GameObject>)typeof(FloorManager).GetField("tempFloorList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(FloorManager.Instance);
+		Assert.True(Climb(() => FloorManager.Instance.lastPos > 110f && queuedFloors.Count == 0, 30f));
 		List<GameObject> windows = WindowManager.Instance.windows;
 		Assert.Equal(60, windows.Count);
 		for (int i = 0; i < 56; i++) {
@@ -153,6 +154,38 @@ public class RulesTests : GameTest {
 
 		Run("call GameController pauseGame", "call GameController StartImageFade", "wait 1", "call Building0 SelectEnd", "wait 1.5");
 		Assert.Equal(25.594f, WindowManager.Instance.windows[0].transform.position.y, 3);
+	}
+
+	[Fact]
+	public void StartingFloorsDropped_AreLaidAgainByTheNextRun() {
+		StartRun();
+		Run("call GameController pauseGame", "call FloorManager returnStartingFloors", "call GameController StartImageFade", "wait 1", "call Building0 SelectEnd", "wait 1.5", "swipe up", "wait 2");
+		Assert.Equal(15, EngineHost.SceneObjects.Count(o => o.activeInHierarchy && o.GetComponent<Floor>() != null));
+		Assert.Equal(60, WindowManager.Instance.windows.Count);
+		Assert.Equal(3, WindowManager.Instance.windows[59].GetComponentInChildren<Window>().col);
+	}
+
+	[Fact]
+	public void WindowClosedWhileOpen_StaysOpenWhenOpenedAgainBeforeItsOldSlideDown() {
+		StartRun();
+		SkipTutorials();
+		Window window = Spawned<Window>(w => w.getActive, 20f);
+		GameObject slide = window.transform.parent.gameObject;
+		WindowManager.Instance.closeWindows();
+		WindowManager.Instance.StartCoroutine(WindowManager.Instance.openWindow(WindowManager.Instance.windows.IndexOf(slide), slide));
+		Run("wait 4");
+		Assert.True(window.getActive);
+	}
+
+	[Fact]
+	public void Pigeon_ReleasesItsWindowWhenItFliesOff() {
+		StartRun();
+		SkipTutorials();
+		EnvObjectManager.Instance.setEnvObject(new BuildingContainer.EnvObjectData { id = "pigeon", count = 1, startTimer = 0.1f, minTimer = 60f, maxTimer = 60f });
+		EnvObject pigeon = Spawned<EnvObject>(e => e.getType == EnvObject.TYPE.pigeon, 2f);
+		Window window = WindowManager.Instance.windows.Select(s => s.GetComponentInChildren<Window>()).Single(w => w.objectSet);
+		Assert.True(WaitUntil(() => !pigeon.gameObject.activeSelf, 6f));
+		Assert.False(window.objectSet);
 	}
 
 	[Fact]
@@ -318,7 +351,7 @@ public class RulesTests : GameTest {
 	[Fact]
 	public void PotatoBulb_TurnsDangerousAfterThreeSecondsAndLivesTwoMore() {
 		StartRun();
-		foreach (string tutorial in new[] { "resident_babes", "classic", "grandma" }) PlayerPrefs.SetInt("tutorial_" + tutorial, 1);
+		SkipTutorials();
 		EnvObjectManager.Instance.generateObject(Player.Instance.transform.position + new Vector3(0f, 8f, 0f), EnvObject.TYPE.potato_bulb);
 		EnvObject bulb = EngineHost.SceneObjects.Select(o => o.GetComponent<EnvObject>()).First(e => e != null && e.gameObject.activeSelf);
 		Run("wait 2.9");
@@ -386,7 +419,7 @@ public class RulesTests : GameTest {
 
 		Run("call Player activatePowerup");
 		Assert.Equal(2, GameController.Instance.mult);
-		Assert.Equal(20, Steer(Spawned<Panty>(p => p.type <= Panty.TYPE.normal_2, 10f).gameObject, 20f));
+		Assert.Equal(20, Steer(Spawned<Panty>(p => p.type <= Panty.TYPE.normal_2 && p.transform.position.y < Player.Instance.transform.position.y + 5f, 10f).gameObject, 20f));
 		Assert.True(Climb(() => GameController.Instance.mult == 1, 10f));
 		int score = GameController.Instance.score;
 		EnvObjectManager.Instance.generateObject(Player.Instance.transform.position + new Vector3(0f, 0.4f, 0f), EnvObject.TYPE.smelly_brief);
