@@ -255,7 +255,7 @@ public class Panty : MonoBehaviour
 					//	Create visual indicators
 					MiscManager.Instance.generateObject(myTransform.position, MiscObject.TYPE.plus_20, Player.POWER.none);
 					
-					// Doubler shows +20 but adds the same 10 as the normal path.
+					// Doubler shows +20; incrementScore doubles the 10 with the multiplier.
 					GameController.Instance.incrementScore(10);
 				}
 				else

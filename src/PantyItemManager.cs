@@ -30,7 +30,7 @@ public class PantyItemManager : MonoBehaviour
 
         for (int i = 0; i < pantyItemList.Count; i++)
         {
-            int bldIndex = MenuController.Instance.buildIndex;
+            int bldIndex = buildingIndex;
             string name = "panty_" + bldIndex + "_" + i;
 
             PantyItem item = DataManager.Instance.getPantyData(name);

@@ -675,9 +675,9 @@ public class Player : MonoBehaviour
             MenuController.Instance.incrementPlayerFloor(value);
         }
         // Every floor that is a multiple of 50 awards 100 points once. floorThreshold stops the
-        // same floor from paying out again. At floor 0 the threshold is also 0, so no award is
-        // given.
-        if (floorCount % 50 == 0 && floorCount != floorThreshold)
+        // same floor, or a lower one, from paying out again. At floor 0 the threshold is also 0,
+        // so no award is given.
+        if (floorCount % 50 == 0 && floorCount > floorThreshold)
         {
             floorThreshold = floorCount;
             MenuController.Instance.showScorePopup();

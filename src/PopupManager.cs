@@ -31,7 +31,7 @@ public class PopupManager : MonoBehaviour {
 
     public enum POPUP_ANIM
     {
-        equip
+        upgrade, description, equip
     }
 
     private GameObject currentPopup;
@@ -475,12 +475,14 @@ public class PopupManager : MonoBehaviour {
                 popupList[(int)index].SetActive(false);
             }
 
-            // The tracked sub panel is always closed here, even when the index names a different
-            // panel.
+            // The tracked sub panel is always closed here, with its backdrop, even when the index
+            // names a different panel.
             if(currentSubPopup != null)
             {
                 currentSubPopup.SetActive(false);
                 currentSubPopup = null;
+                isSubPopupOpen = false;
+                popupList[15].SetActive(false);
             }
 
             if (popupList[(int)index].GetComponent<Popup>().key == "medium")

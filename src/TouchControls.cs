@@ -218,8 +218,8 @@ public class TouchControls : MonoBehaviour
     }
 
     /// <summary>
-    /// Buildings and canvas use one duration, the character another; the snap ends only when the
-    /// character reaches 110% of its time, so Lerp's clamp holds everything at the destination
+    /// Buildings and canvas use one duration, the character another; the snap ends only when both
+    /// reach 110% of their time, so Lerp's clamp holds whichever is done at the destination
     /// meanwhile.
     /// </summary>
     void LerpToTarget()
@@ -234,7 +234,7 @@ public class TouchControls : MonoBehaviour
             buildingContainer.transform.position = Vector3.Lerp(origin, dest, percentCompleteBldg);
             uiCanvas.transform.position = Vector3.Lerp(origin, dest, percentCompleteBldg);
             bogart.transform.position = Vector3.Lerp(originBogart, destBogart, percentCompleteBogart);
-            if (percentCompleteBogart >= 1.1f)
+            if (percentCompleteBogart >= 1.1f && percentCompleteBldg >= 1.1f)
             {
                 snapDirection = 2;
                 SoundHandler.Instance.StopAllSFX();

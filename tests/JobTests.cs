@@ -32,6 +32,15 @@ public class JobTests : GameTest {
 		Assert.Equal(2, TouchControls.Instance.target);
 		Assert.Equal(1, MenuController.Instance.buildIndex);
 		Assert.True(Host.Find("Outline0").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("outline_idle_0"));
+		Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+		EngineHost.Touch(TouchPhase.Began, centre, Vector2.zero);
+		EngineHost.Step();
+		EngineHost.Touch(TouchPhase.Moved, centre + new Vector2(30f, 0f), new Vector2(30f, 0f));
+		EngineHost.Step();
+		EngineHost.Touch(TouchPhase.Ended, centre + new Vector2(30f, 0f), Vector2.zero);
+		Run("wait 1");
+		Assert.Equal(2, TouchControls.Instance.target);
+		Assert.Equal(-34f, Host.Find("Buildings").transform.position.x, 3);
 
 		Run("wait 10");
 		Assert.True(Shown("TutorialPointer"));
@@ -214,6 +223,8 @@ public class JobTests : GameTest {
 		Assert.Equal(GameController.STATE.collections, State);
 		Assert.True(Shown("Collection0"));
 		Assert.Equal("1/5", Text("CounterText0"));
+		Run("call Collection1 UpdatePantyItems");
+		Assert.Equal(0, Host.Find("Collection1").GetComponent<PantyItemManager>().unlocked);
 
 		Run("drag Collection0 -300", "wait 1");
 		Assert.True(Shown("descriptionPanel"));
