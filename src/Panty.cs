@@ -99,7 +99,9 @@ public class Panty : MonoBehaviour
 				//	Play jump dust FX
 				ParticleManager.Instance.generateParticle(myTransform.position, ParticleManager.PARTICLE.jump_dust);
 
-				//	Reset this 
+				//	Reset this and release its window, as collect does
+				window.GetComponentInChildren<Window>().bonusObjectSet = false;
+				window.GetComponentInChildren<Window>().bonusObject = null;
 				gameObject.SetActive(false);
 
 				isActive = false;

@@ -189,6 +189,16 @@ public class RulesTests : GameTest {
 	}
 
 	[Fact]
+	public void PantyLeftUncollected_ReleasesItsWindowWhenItExpires() {
+		StartRun();
+		SkipTutorials();
+		Panty panty = Spawned<Panty>(p => p.type <= Panty.TYPE.normal_2 && Math.Abs(p.transform.position.x - Player.Instance.transform.position.x) > 1f, 10f);
+		Window window = WindowManager.Instance.windows.Select(s => s.GetComponentInChildren<Window>()).Single(w => w.bonusObject == panty.gameObject);
+		Assert.True(Climb(() => !panty.gameObject.activeSelf, 20f));
+		Assert.False(window.bonusObjectSet);
+	}
+
+	[Fact]
 	public void RunLeftFromPauseWithAWindowOpen_LeavesNoWindowActiveForTheNextRun() {
 		StartRun();
 		Assert.NotNull(Spawned<Window>(w => w.getActive, 20f));
