@@ -403,13 +403,13 @@ public class DataManager : MonoBehaviour {
 	public void showIfUnlocked(PantyItem data, PantyStats stats){
 		if(stats.locked == false){
 			PopupManager.Instance.setDescPopup(data);
-			PopupManager.Instance.HideSpecific(2);
-			PopupManager.Instance.ShowOnIndex(3);
+			PopupManager.Instance.HideSpecific((int)PopupManager.POPUP.upgradePanel);
+			PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.descriptionPanel);
 		}
 		else{
 			PopupManager.Instance.setUpgradePopup(data, stats);
-			PopupManager.Instance.HideSpecific(3);
-			PopupManager.Instance.ShowOnIndex(2);
+			PopupManager.Instance.HideSpecific((int)PopupManager.POPUP.descriptionPanel);
+			PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.upgradePanel);
 		}
 	}
 
@@ -677,7 +677,7 @@ public class DataManager : MonoBehaviour {
 			savePantyStatsData();
 			PantyManager.Instance.initSpecialPanties(MenuController.Instance.buildIndex);
 			PopupManager.Instance.setPantyObtainedPanel(sprite, panty.name.ToString());
-			PopupManager.Instance.ShowOnIndex(11);
+			PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.pantyObtainedPanel);
 			
 			MenuController.Instance.showPantyNotification(panty.index+1);
 			PantyManager.Instance.increasePantyAnalytics(PantyManager.PANTY_ANALYTICS.Collect, true);
@@ -688,7 +688,7 @@ public class DataManager : MonoBehaviour {
 			if(bSlot != null){
 				PopupManager.Instance.setOutOfSlotsPanel(sprite, currentPantyData.name.ToString(), currentPantyData.description.ToString(), bSlot.cost);
 				PopupManager.Instance.setRejectPantyPanel(sprite, currentPantyData.name.ToString(), currentPantyData.description.ToString());
-				PopupManager.Instance.ShowOnIndex(12);
+				PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.outOfSlotsPanel);
 			}
 			else{
 				GameController.Instance.resumeGame();
@@ -727,10 +727,10 @@ public class DataManager : MonoBehaviour {
 		grannyPanty++;
 		GameController.Instance.updateSaveMePanel(grannyPanty);
 		updateGrannyPanty(grannyPanty);
-		PopupManager.Instance.HideMainSpecific(32);
-		PopupManager.Instance.HideMainSpecific(30);
+		PopupManager.Instance.HideMainSpecific((int)PopupManager.POPUP.mediumPanelOverlay);
+		PopupManager.Instance.HideMainSpecific((int)PopupManager.POPUP.popupOverlay);
 		PopupManager.Instance.setGainPopup(1);
-		PopupManager.Instance.ShowOnIndex(18);
+		PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.GainGP);
 	}
 	
 	public void showRewardedVideoAd(){

@@ -116,14 +116,13 @@ public class EnvObjectManager : MonoBehaviour {
 	private GameObject getOrCreate(EnvObject.TYPE type){
 		Sprite sprite;
 		
-		int num = (int) type;
-		// Type index 2 uses one of the first three poop sprites at random. Other types index
+		// Pigeon poop uses one of the first three poop sprites at random. Other types index
 		// objectImageList by their enum value, so that list must follow the order of the enum.
-		if(num == 2){
+		if(type == EnvObject.TYPE.pigeon_poop){
 			sprite = poopSpriteList[Random.Range(0,3)];
 		}
 		else{
-			sprite = objectImageList[num];
+			sprite = objectImageList[(int) type];
 		}
 		
 		// An inactive pooled object is reused before a new one is created. init receives the

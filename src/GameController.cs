@@ -213,13 +213,13 @@ public class GameController : MonoBehaviour {
 	void Update() {
 		if(Input.GetKeyDown(KeyCode.Escape)) {
 			if(MenuController.Instance.getInShop) {
-				PopupManager.Instance.ShowOnForce(30);
-				PopupManager.Instance.ShowOnIndex(33);
+				PopupManager.Instance.ShowOnForce((int)PopupManager.POPUP.popupOverlay);
+				PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.quitPanel);
 				MenuController.Instance.playUIConfirmSFX();
 			}
 			else {
 				if(!gameStarted) {
-					PopupManager.Instance.ShowOnIndex(33);
+					PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.quitPanel);
 				}
 				MenuController.Instance.playUIConfirmSFX();
 			}
@@ -319,8 +319,8 @@ public class GameController : MonoBehaviour {
 		WindowManager.Instance.closeWindows();
 		SoundHandler.Instance.ChangeBGMVolume(0f);
 		SoundHandler.Instance.PlaySFX(SoundHandler.SFX.game_over, 0.7f);
-		PopupManager.Instance.HideMainSpecific(26);
-		MenuController.Instance.HideSpecific(9);
+		PopupManager.Instance.HideMainSpecific((int)PopupManager.POPUP.panelOverlay);
+		MenuController.Instance.HideSpecific((int)MenuController.UI.grannyGame);
 		yield return new WaitForSeconds(0.5f);
 		state = STATE.wait;
 		yield return new WaitForSeconds(0.5f);
@@ -434,7 +434,7 @@ public class GameController : MonoBehaviour {
 
 	public void checkIfSave() {
 		pauseGame();
-		MenuController.Instance.toggleInteractable(2, false);
+		MenuController.Instance.toggleInteractable((int)MenuController.UI.back, false);
 
 		grannyQuantityText.text = DataManager.Instance.grannyPanty.ToString();
 		saveMeCostText.text = "/ " + saveMeCost.ToString();
@@ -448,7 +448,7 @@ public class GameController : MonoBehaviour {
 			grannyQuantityText.color = new Color(1, 0, 0, 1);
 		}
 
-		PopupManager.Instance.ShowOnIndex(1);
+		PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.saveMePanel);
 
 		resetCamOrtho();
 	}
@@ -472,9 +472,9 @@ public class GameController : MonoBehaviour {
 		state = STATE.wait;
 		yield return new WaitForSeconds(0.3f);
 		if(wasHit) {
-			MenuController.Instance.toggleInteractable(7, false);
-			MenuController.Instance.toggleInteractable(12, false);
-			MenuController.Instance.toggleInteractable(2, false);
+			MenuController.Instance.toggleInteractable((int)MenuController.UI.powerBtn, false);
+			MenuController.Instance.toggleInteractable((int)MenuController.UI.powerBtnImage, false);
+			MenuController.Instance.toggleInteractable((int)MenuController.UI.back, false);
 			if(p_type == "resident") {
 				// The total delay is p_delay plus 0.3 s, minus 0.125 s for residents or 0.25 s for
 				// objects. For example, p_delay 0.5 with a resident gives the effect about 0.675 s
@@ -531,9 +531,9 @@ public class GameController : MonoBehaviour {
 
 		if(x >= saveMeCost) {
 			MenuController.Instance.ShowGameUI();
-			MenuController.Instance.toggleInteractable(2, true);
-			MenuController.Instance.HideSpecific(9);
-			MenuController.Instance.ShowSpecific(2);
+			MenuController.Instance.toggleInteractable((int)MenuController.UI.back, true);
+			MenuController.Instance.HideSpecific((int)MenuController.UI.grannyGame);
+			MenuController.Instance.ShowSpecific((int)MenuController.UI.back);
 			// The cost is taken from a local copy of the balance and written back through
 			// updateGrannyPanty, so the stored count only changes when the rescue actually goes
 			// ahead.
@@ -547,18 +547,18 @@ public class GameController : MonoBehaviour {
 			Time.timeScale = 1;
 
 			PopupManager.Instance.Hide();
-			PopupManager.Instance.HideMainSpecific(26);
+			PopupManager.Instance.HideMainSpecific((int)PopupManager.POPUP.panelOverlay);
 			
 			StartCoroutine("goParachute");
 	    }
 	    else {
-	    	PopupManager.Instance.ShowOnIndex(16);
+	    	PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.OutOfGrannyPanty);
 	    }
 	    saveMeCostText.text = "/ " + saveMeCost.ToString();
 	}
 
 	public IEnumerator goParachute() {
-		MenuController.Instance.toggleInteractable(2, true);
+		MenuController.Instance.toggleInteractable((int)MenuController.UI.back, true);
 		
 		WindowManager.Instance.closeWindows();
         LightManager.Instance.resetLights();
@@ -680,7 +680,7 @@ public class GameController : MonoBehaviour {
 
 		gameStarted = true;
 		state = STATE.pregame;
-		MenuController.Instance.toggleInteractable(2, true);
+		MenuController.Instance.toggleInteractable((int)MenuController.UI.back, true);
     	cameraTraverse(target.transform.position.y - offsetY, 1.0f);
     	StartCoroutine("startBGMBuildUp");
     	
@@ -942,9 +942,9 @@ public class GameController : MonoBehaviour {
     }
 
     public void checkOnResume() {
-    	PopupManager.Instance.HideSpecific(33);
-    	PopupManager.Instance.HideMainSpecific(32);
-    	PopupManager.Instance.HideMainSpecific(30);
+    	PopupManager.Instance.HideSpecific((int)PopupManager.POPUP.quitPanel);
+    	PopupManager.Instance.HideMainSpecific((int)PopupManager.POPUP.mediumPanelOverlay);
+    	PopupManager.Instance.HideMainSpecific((int)PopupManager.POPUP.popupOverlay);
     }
 
     public void changeHighlight(int index) {

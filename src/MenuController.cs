@@ -409,8 +409,8 @@ public class MenuController : MonoBehaviour {
         playerFloor = 0;
         //hide building hiscores
         hiscoreContainer.SetActive(false);
-        //set building floor count to 0
-        textList[1].text = "0";
+        //reset the in-game score text
+        textList[(int)PANTYPOINTS.game].text = "0";
 
         // activates the main UI
         canvasList[(int)UI.pointsGame].SetActive(true);
@@ -837,18 +837,17 @@ public class MenuController : MonoBehaviour {
         if (pantyPoints < stats.cost)
         {
             PopupManager.Instance.setBuyPantyPointsPanel(pantyPoints);
-            PopupManager.Instance.ShowWithoutHide(8);
+            PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.buyPantyPointsPanel);
         }
         else
         {
             SoundHandler.Instance.PlaySFX(SoundHandler.SFX.purchase_success,1,false);
             // All buy paths follow the same order: check the balance, take the cost, refresh the
-            // menu, shop and equip texts (indices 0, 2, 3), then save. Index 1 is the in-game
-            // counter and is left alone.
+            // menu, shop and equip texts, then save. The in-game text is left alone.
             pantyPoints -= stats.cost;
-            textList[0].text = pantyPoints.ToString();
-            textList[2].text = pantyPoints.ToString();
-            textList[3].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.menu].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.shop].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.equip].text = pantyPoints.ToString();
             DataManager.Instance.SetInt("game_panty_points", pantyPoints);
             // Each upgrade keeps the old chance in pChance and adds 5 to chance. Cost rises by 220
             // only while chance stays at or below 60. For example, 55→60 adds to the cost but
@@ -870,7 +869,7 @@ public class MenuController : MonoBehaviour {
 
             //Update popup
             PopupManager.Instance.setUpgradePopup(pi, stats);
-            PopupManager.Instance.HideSpecific(4);
+            PopupManager.Instance.HideSpecific((int)PopupManager.POPUP.upgradeConfirmPanel);
 
             AnalyticsHandler.Instance.LogEvent("FREQ_HeadgearPantyGainChance", "Panty Headgear", pi.name);
         }
@@ -883,15 +882,15 @@ public class MenuController : MonoBehaviour {
         if (pantyPoints < stats.cost)
         {
             PopupManager.Instance.setBuyPantyPointsPanel(pantyPoints);
-            PopupManager.Instance.ShowWithoutHide(8);
+            PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.buyPantyPointsPanel);
         }
         else
         {
             SoundHandler.Instance.PlaySFX(SoundHandler.SFX.purchase_success,1,false);
             pantyPoints -= stats.cost;
-            textList[0].text = pantyPoints.ToString();
-            textList[2].text = pantyPoints.ToString();
-            textList[3].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.menu].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.shop].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.equip].text = pantyPoints.ToString();
             DataManager.Instance.SetInt("game_panty_points", pantyPoints);
 
             stats.available = true;
@@ -901,7 +900,7 @@ public class MenuController : MonoBehaviour {
 
             SlotItemManager.Instance.updateSlotItems();
 
-            PopupManager.Instance.HideSpecific(7);
+            PopupManager.Instance.HideSpecific((int)PopupManager.POPUP.buySlotPanel);
             // Counts slots bought this session. It resets to 0 only in Start.
             POCKETS_PER_SESSION++;
         }
@@ -919,7 +918,7 @@ public class MenuController : MonoBehaviour {
         if (pantyPoints < bldgdata.cost)
         {
             PopupManager.Instance.setBuyPantyPointsPanel(pantyPoints);
-            PopupManager.Instance.ShowWithoutHide(8);
+            PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.buyPantyPointsPanel);
         }
         else
         {
@@ -928,9 +927,9 @@ public class MenuController : MonoBehaviour {
             HideMenuUI();
 
             pantyPoints -= bldgdata.cost;
-            textList[0].text = pantyPoints.ToString();
-            textList[2].text = pantyPoints.ToString();
-            textList[3].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.menu].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.shop].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.equip].text = pantyPoints.ToString();
             DataManager.Instance.SetInt("game_panty_points", pantyPoints);
             
             // The building is unlocked with a hiscore of 0. openBuilding saves these stats before
@@ -958,15 +957,15 @@ public class MenuController : MonoBehaviour {
         if (pantyPoints < stats.cost)
         {
             PopupManager.Instance.setBuyPantyPointsPanel(pantyPoints);
-            PopupManager.Instance.ShowWithoutHide(8);
+            PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.buyPantyPointsPanel);
         }
         else
         {
             SoundHandler.Instance.PlaySFX(SoundHandler.SFX.purchase_success,1,false);
             pantyPoints -= stats.cost;
-            textList[0].text = pantyPoints.ToString();
-            textList[2].text = pantyPoints.ToString();
-            textList[3].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.menu].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.shop].text = pantyPoints.ToString();
+            textList[(int)PANTYPOINTS.equip].text = pantyPoints.ToString();
             DataManager.Instance.SetInt("game_panty_points", pantyPoints);
 
             stats.p_id = pantyData.p_id;
@@ -984,7 +983,7 @@ public class MenuController : MonoBehaviour {
 
             PantyManager.Instance.initSpecialPanties(MenuController.Instance.buildIndex);
 
-            PopupManager.Instance.ShowSubPopup(13);
+            PopupManager.Instance.ShowSubPopup((int)PopupManager.POPUP.pantyPurchasedPanel);
         }
     }
 
@@ -1014,16 +1013,16 @@ public class MenuController : MonoBehaviour {
             ShowGameUI();
             if (player.GetComponent<Player>().hit)
             {
-                PopupManager.Instance.ShowSubPopup(16);
+                PopupManager.Instance.ShowSubPopup((int)PopupManager.POPUP.OutOfGrannyPanty);
             }
             else
             {
-                PopupManager.Instance.ShowOnIndex(12);
+                PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.outOfSlotsPanel);
             }
         }
         else
         {
-            PopupManager.Instance.ShowOnIndex(16);
+            PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.OutOfGrannyPanty);
         }
     }
 
@@ -1031,11 +1030,11 @@ public class MenuController : MonoBehaviour {
     {
         if(GameController.Instance.state == GameController.STATE.inventory)
         {
-            PopupManager.Instance.HideSpecific(23);
+            PopupManager.Instance.HideSpecific((int)PopupManager.POPUP.optionsPanel);
         }
         else
         {
-            PopupManager.Instance.ShowOnIndex(0);
+            PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.returnToMenu);
         }
     }
 
@@ -1049,7 +1048,7 @@ public class MenuController : MonoBehaviour {
 
                 uiAnimator.enabled = true;
                 uiAnimator.Play("ui_hide_all");
-                PopupManager.Instance.ShowOnIndex(20);
+                PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.shopPanel);
 
                 //Log Shop Visit
                 AnalyticsHandler.Instance.LogSimpleEvent("VISIT_Shop");
@@ -1142,7 +1141,7 @@ public class MenuController : MonoBehaviour {
         {
             SoundHandler.Instance.StopAllSFX();
             playUIConfirmSFX();
-            PopupManager.Instance.ShowOnIndex(24);
+            PopupManager.Instance.ShowOnIndex((int)PopupManager.POPUP.creditsPanel);
             AnalyticsHandler.Instance.LogSimpleEvent("VISIT_CREDITS");
             TouchControls.Instance.determineWalk(0,false);
         }

@@ -425,13 +425,13 @@ public class Player : MonoBehaviour
         switch (reservedPower)
         {
             case POWER.penguin:
-                SoundHandler.Instance.PlayBlockerSFX(0);
+                SoundHandler.Instance.PlayBlockerSFX((int)SoundHandler.BLOCKER_SFX.penguin);
                 break;
             case POWER.paint:
-                SoundHandler.Instance.PlayBlockerSFX(1);
+                SoundHandler.Instance.PlayBlockerSFX((int)SoundHandler.BLOCKER_SFX.paint);
                 break;
             case POWER.police:
-                SoundHandler.Instance.PlayBlockerSFX(2);
+                SoundHandler.Instance.PlayBlockerSFX((int)SoundHandler.BLOCKER_SFX.police);
                 break;
         }
     }
@@ -488,8 +488,8 @@ public class Player : MonoBehaviour
                     _rObj = collidedObject.GetComponent<Resident>();
                     _rObj.StopActions();
                     int _residentIndex = (int)_rObj.type;
-                    // Resident type 0 uses a shorter delay before the end sequence.
-                    if (_residentIndex == 0)
+                    // The granny uses a shorter delay before the end sequence.
+                    if (_residentIndex == (int)Resident.TYPE.granny)
                     {
                         _delayAnim = 0.25f;
                     }
@@ -514,7 +514,7 @@ public class Player : MonoBehaviour
                 if (_eObj.getType == EnvObject.TYPE.pigeon_poop)
                 {
                     yield return new WaitForSeconds(0.3f);
-                    // Pigeon poop shows the hit sprite at index 2, whatever its own type value is.
+                    // Pigeon poop shows the hit sprite at index 2.
                     _objectIndex = 2;
                     if (isIdle())
                     {
@@ -537,7 +537,7 @@ public class Player : MonoBehaviour
                         myTransform.position = new Vector3(contactPointPosition.x + 0.2f, myTransform.position.y - 0.5f, myTransform.position.z);
                     }
                 }
-                else if (_eObj.getType == default(EnvObject.TYPE))
+                else if (_eObj.getType == EnvObject.TYPE.potato_bulb)
                 {
                     yield return new WaitForSeconds(0.3f);
                     myTransform.position = new Vector3(myTransform.position.x, myTransform.position.y - 0.5f, myTransform.position.z);
@@ -577,13 +577,13 @@ public class Player : MonoBehaviour
                     isJumping = true;
                     jumpDirection = direction;
 
-                    if (jumpDirection == 0)
+                    if (jumpDirection == (int)PlayerControls.DIRECTION.up)
                     {
                         timeTakenDuringLerp = 0.13f;
                         gameObject.GetComponent<Animator>().Play("player_jump");
                         SoundHandler.Instance.PlaySFX(SoundHandler.SFX.bogart_jump_up, 0.4f, true);
                     }
-                    else if (jumpDirection == 1)
+                    else if (jumpDirection == (int)PlayerControls.DIRECTION.down)
                     {
                         timeTakenDuringLerp = 0.13f;
                         gameObject.GetComponent<Animator>().Play("player_jump_down");
@@ -608,7 +608,7 @@ public class Player : MonoBehaviour
 
                     switch (direction)
                     {
-                        case 0:
+                        case (int)PlayerControls.DIRECTION.up:
                             // An upward jump only goes ahead if the target window sits below 0.7
                             // of the view height above the camera centre. Otherwise dest stays at
                             // origin and the jump lands in place.
@@ -620,14 +620,14 @@ public class Player : MonoBehaviour
                                 updateFloor(1);
                             }
                             break;
-                        case 1:
+                        case (int)PlayerControls.DIRECTION.down:
                             // Moving down has no bounds check, so windowId must be at least 4
                             // here.
                             currentWindow = windows[windowId - 4].GetComponentInChildren<Window>();
                             dest.y = windows[windowId - 4].transform.position.y - 0.4f;
                             windowId -= 4;
                             break;
-                        case 2:
+                        case (int)PlayerControls.DIRECTION.left:
                             // Columns run from 0 to 3. A side jump at the edge does nothing, and
                             // the jump animation plays in place.
                             if (col > 0)
@@ -640,7 +640,7 @@ public class Player : MonoBehaviour
                                 col--;
                             }
                             break;
-                        case 3:
+                        case (int)PlayerControls.DIRECTION.right:
                             if (col < 3)
                             {
                                 timeTakenDuringLerp = 0.18f;
@@ -730,7 +730,7 @@ public class Player : MonoBehaviour
 
     public void setDistanceOffset()
     {
-        if (jumpDirection == 0)
+        if (jumpDirection == (int)PlayerControls.DIRECTION.up)
         {
             // The count is 20 after an upward jump and 16 otherwise.
             windowsToSubtract = 20;

@@ -144,16 +144,16 @@ public class PlayerControls : MonoBehaviour {
 									if(moveQueueList.Count <= 0) {
 										switch(moveDirection) {
 											case DIRECTION.left:			
-												StartCoroutine(player.move(2, 0f));
+												StartCoroutine(player.move((int)DIRECTION.left, 0f));
 												break;
 											case DIRECTION.right:
-												StartCoroutine(player.move(3, 0f));
+												StartCoroutine(player.move((int)DIRECTION.right, 0f));
 												break;
 											case DIRECTION.up:
-												StartCoroutine(player.move(0, 0f));
+												StartCoroutine(player.move((int)DIRECTION.up, 0f));
 												break;
 											case DIRECTION.down:
-												StartCoroutine(player.move(1, 0f));
+												StartCoroutine(player.move((int)DIRECTION.down, 0f));
 												break;
 											default:
 												break;
@@ -176,7 +176,7 @@ public class PlayerControls : MonoBehaviour {
 				moveDirection = DIRECTION.none;
 				return;
 			}
-			if(!(pointerDown)) {
+			if(!pointerDown) {
 				moveQueueTimer -= Time.deltaTime;
 				if(moveQueueTimer <= 0){
 					moveQueueTimer = .018f;

@@ -6,8 +6,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Scene-wide manager for pop-up panels: tracks one main panel and one sub panel, and toggles
-/// shared overlays by fixed indexes into popupList (15 for the sub panel backdrop, 26, 30 and 32
-/// for overlays).
+/// shared overlays by fixed POPUP indexes into popupList (mediumPanel as the sub panel backdrop,
+/// panelOverlay, popupOverlay and mediumPanelOverlay as overlays).
 /// </summary>
 public class PopupManager : MonoBehaviour {
 
@@ -263,18 +263,18 @@ public class PopupManager : MonoBehaviour {
         }
 
         // A "medium" panel shown here is tracked as both the main and the sub panel, and brings in
-        // the backdrop at 15 and overlay 32.
+        // the mediumPanel backdrop and mediumPanelOverlay.
         if (popup.GetComponent<Popup>().key == "medium") {
             currentSubPopup = popup;
-            popupList[15].SetActive(true);
+            popupList[(int)POPUP.mediumPanel].SetActive(true);
             isSubPopupOpen = true;
-            ShowOnForce(32);
+            ShowOnForce((int)POPUP.mediumPanelOverlay);
         } else {
-            // Any other key clears the backdrop and overlay 32 but leaves currentSubPopup pointing
+            // Any other key clears the backdrop and mediumPanelOverlay but leaves currentSubPopup pointing
             // at the panel hidden above.
-            popupList[15].SetActive(false);
+            popupList[(int)POPUP.mediumPanel].SetActive(false);
             isSubPopupOpen = false;
-            HideMainSpecific(32);
+            HideMainSpecific((int)POPUP.mediumPanelOverlay);
         }
 
         //Show different animation if popup is equip
@@ -298,28 +298,28 @@ public class PopupManager : MonoBehaviour {
                 currentPopup = popup;
             }
 
-            ShowOnForce(32);
+            ShowOnForce((int)POPUP.mediumPanelOverlay);
         } else if (popupList[index].GetComponent<Popup>().key == "medium") {
             if (currentSubPopup != null) {
                 currentSubPopup.SetActive(false);
             }
             currentSubPopup = popupList[index];
             currentSubPopup.SetActive(true);
-            popupList[15].SetActive(true);
+            popupList[(int)POPUP.mediumPanel].SetActive(true);
             isSubPopupOpen = true;
 
-            ShowOnForce(32);
+            ShowOnForce((int)POPUP.mediumPanelOverlay);
         } else if (popupList[index].GetComponent<Popup>().key == "shop") {
             if (currentSubPopup != null) {
                 currentSubPopup.SetActive(false);
             }
             currentSubPopup = popupList[index];
             currentSubPopup.SetActive(true);
-            popupList[15].SetActive(true);
+            popupList[(int)POPUP.mediumPanel].SetActive(true);
             isSubPopupOpen = true;
 
-            // Shop panels use overlay 30 instead of 32, and Hide clears both of them.
-            ShowOnForce(30);
+            // Shop panels use popupOverlay instead of mediumPanelOverlay, and Hide clears both of them.
+            ShowOnForce((int)POPUP.popupOverlay);
         } else {
             GameObject popup = popupList[index];
             isPopupOpen = true;
@@ -349,7 +349,7 @@ public class PopupManager : MonoBehaviour {
             }
             currentSubPopup = popupList[index];
             currentSubPopup.SetActive(true);
-            popupList[15].SetActive(true);
+            popupList[(int)POPUP.mediumPanel].SetActive(true);
             isSubPopupOpen = true;
             if (currentPopup != null) {
                 currentPopup.SetActive(false);
@@ -357,7 +357,7 @@ public class PopupManager : MonoBehaviour {
                 isPopupOpen = false;
             }
 
-            ShowOnForce(32);
+            ShowOnForce((int)POPUP.mediumPanelOverlay);
         }
     }
 
@@ -372,10 +372,10 @@ public class PopupManager : MonoBehaviour {
                 currentSubPopup = popupList[index];
             }
             currentSubPopup = popupList[index];
-            popupList[15].SetActive(true);
+            popupList[(int)POPUP.mediumPanel].SetActive(true);
             isSubPopupOpen = true;
 
-            ShowOnForce(32);
+            ShowOnForce((int)POPUP.mediumPanelOverlay);
         } else if (popupList[index].GetComponent<Popup>().key == "shop") {
             if (currentSubPopup != null) {
                 currentSubPopup.SetActive(false);
@@ -383,10 +383,10 @@ public class PopupManager : MonoBehaviour {
                 currentSubPopup = popupList[index];
             }
             currentSubPopup = popupList[index];
-            popupList[15].SetActive(true);
+            popupList[(int)POPUP.mediumPanel].SetActive(true);
             isSubPopupOpen = true;
 
-            ShowOnForce(30);
+            ShowOnForce((int)POPUP.popupOverlay);
         }
         
         // This runs for every key, so a panel that is not "medium" or "shop" is activated without
@@ -463,12 +463,12 @@ public class PopupManager : MonoBehaviour {
                 currentSubPopup.SetActive(false);
                 currentSubPopup = null;
                 isSubPopupOpen = false;
-                popupList[15].SetActive(false);
+                popupList[(int)POPUP.mediumPanel].SetActive(false);
             }
 
             // Both overlays are cleared whatever panel types were open.
-            HideMainSpecific(32);
-            HideMainSpecific(30);
+            HideMainSpecific((int)POPUP.mediumPanelOverlay);
+            HideMainSpecific((int)POPUP.popupOverlay);
         } else {
             if(popupList[(int)index].activeSelf)
             {
@@ -482,25 +482,25 @@ public class PopupManager : MonoBehaviour {
                 currentSubPopup.SetActive(false);
                 currentSubPopup = null;
                 isSubPopupOpen = false;
-                popupList[15].SetActive(false);
+                popupList[(int)POPUP.mediumPanel].SetActive(false);
             }
 
             if (popupList[(int)index].GetComponent<Popup>().key == "medium")
             {
-                popupList[15].SetActive(false);
+                popupList[(int)POPUP.mediumPanel].SetActive(false);
                 isSubPopupOpen = false;
 
-                // While paused, overlay 32 is kept up because the pause screen is still using it.
+                // While paused, mediumPanelOverlay is kept up because the pause screen is still using it.
                 if(GameController.Instance.state != GameController.STATE.paused) 
                 {
-                    HideMainSpecific(32);
+                    HideMainSpecific((int)POPUP.mediumPanelOverlay);
                 }
             }
             else if (popupList[(int)index].GetComponent<Popup>().key == "shop")
             {
-                popupList[15].SetActive(false);
+                popupList[(int)POPUP.mediumPanel].SetActive(false);
                 isSubPopupOpen = false;
-                HideMainSpecific(30);
+                HideMainSpecific((int)POPUP.popupOverlay);
             }
 
             
@@ -508,8 +508,8 @@ public class PopupManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only clears the tracking and overlays 30 and 32; the panels themselves and the backdrop at
-    /// 15 stay as they are.
+    /// Only clears the tracking and popupOverlay and mediumPanelOverlay; the panels themselves and
+    /// the mediumPanel backdrop stay as they are.
     /// </summary>
     public void reset()
     {
@@ -517,8 +517,8 @@ public class PopupManager : MonoBehaviour {
         currentSubPopup = null;
         isPopupOpen = false;
         isSubPopupOpen = false;
-        HideMainSpecific(30);
-        HideMainSpecific(32);
+        HideMainSpecific((int)POPUP.popupOverlay);
+        HideMainSpecific((int)POPUP.mediumPanelOverlay);
     }
 
     /*---SETTERS FOR PANELS---*/
@@ -729,15 +729,15 @@ public class PopupManager : MonoBehaviour {
         onboardTutorial_desc.text = p_desc;
             
         MenuController.Instance.HideGameUI();
-        // Index 29 is onboardTutorialPanel in the POPUP order; the game UI is hidden first.
-        ShowOnIndex(29);
+        // The game UI is hidden first.
+        ShowOnIndex((int)POPUP.onboardTutorialPanel);
     }
 
     public void toggleOverlay(bool p_toggle) {
         if (p_toggle) {
-            ShowOnForce(26);
+            ShowOnForce((int)POPUP.panelOverlay);
         } else {
-            HideMainSpecific(26);
+            HideMainSpecific((int)POPUP.panelOverlay);
         }
     }
 

@@ -92,11 +92,10 @@ public class ResidentManager : MonoBehaviour
         //If crying baby, need to use nearby window, but if no nearby window available, re-roll the chance for crying baby
         if (currResidentList[res] == Resident.TYPE.crying_baby)
         {
-            int _tempWindowId = windowId;
             //check if valid bonus window
             int _checkRow = WindowManager.Instance.checkRow(windowId, windowScript.col);
 
-            // Per the existing note, a row value below 2 means a neighbour window exists. Columns
+            // A row value below 2 means a neighbour window exists. Columns
             // run 0 to 3, and windowId plus or minus 1 is taken to be the adjacent window.
             if(_checkRow < 2) //2 means in the middle of the row, so -1 and +1 indexes are valid
             {
@@ -234,9 +233,9 @@ public class ResidentManager : MonoBehaviour
         //The ids match with sprites from the residentImgs parameters
         for (int i = 0; i < data.Length; i++)
         {
-            // Id 8 maps to TYPE.none and is skipped, so it is never spawned. Ids index
-            // residentType and must be between 0 and 8.
-            if (data[i].id != 8)
+            // TYPE.none is skipped, so it is never spawned. Ids index residentType and must be
+            // between 0 and 8.
+            if (data[i].id != (int)Resident.TYPE.none)
             {
                 currResidentList.Add(residentType[data[i].id]);
             }

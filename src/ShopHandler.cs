@@ -78,17 +78,17 @@ public class ShopHandler : MonoBehaviour {
 		int grannyPoints = DataManager.Instance.grannyPanty;
 
 		if (grannyPoints >= 999) {
-			PopupManager.Instance.ShowWithoutHide (34);
+			PopupManager.Instance.ShowWithoutHide ((int)PopupManager.POPUP.maxGPPanel);
 		} else {
 			//pass quantity to confirm popup
 			pantyPoints = MenuController.Instance.pPoints;
 
 			m_currentShopItem = item;
 			if (pantyPoints < m_currentShopItem.price) {
-				PopupManager.Instance.ShowWithoutHide (5);
+				PopupManager.Instance.ShowWithoutHide ((int)PopupManager.POPUP.insufficientPanel);
 			} else {
 				PopupManager.Instance.setConfirmGP (item);
-				PopupManager.Instance.ShowWithoutHide (17);
+				PopupManager.Instance.ShowWithoutHide ((int)PopupManager.POPUP.ConfirmBuyGP);
 			}
 		}
 	}
@@ -104,16 +104,16 @@ public class ShopHandler : MonoBehaviour {
 
 		if(m_productsFetched){
 			if(currPantyPoints == 99999) {
-				PopupManager.Instance.ShowWithoutHide(35);
+				PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.maxPPPanel);
 			} else if((currPantyPoints + m_currentIAPShopItem.quantity) > 99999){
-				PopupManager.Instance.ShowWithoutHide(36);
+				PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.continuePurchasePanel);
 			} else {
 				PT_IAP.PurchaseConsumable(item.productID);
 			}
 		} else {
-			PopupManager.Instance.ShowOnForce (30);
+			PopupManager.Instance.ShowOnForce ((int)PopupManager.POPUP.popupOverlay);
 			PopupManager.Instance.setLogPanel ("Product request failed. Prices may not be up to date. Check your internet connection.");
-			PopupManager.Instance.ShowOnIndex (25);
+			PopupManager.Instance.ShowOnIndex ((int)PopupManager.POPUP.logPanel);
 		}
 	}
 	
@@ -140,7 +140,7 @@ public class ShopHandler : MonoBehaviour {
 		PopupManager.Instance.setGainPopup (m_currentShopItem.quantity);
 		PopupManager.Instance.setSaveMePopup (m_currentShopItem.quantity);
 		
-		PopupManager.Instance.ShowWithoutHide (18);
+		PopupManager.Instance.ShowWithoutHide ((int)PopupManager.POPUP.GainGP);
 		
 		//send to analytics
 		AnalyticsHandler.Instance.LogEvent ("BUY_GrannyPanty", "Granny Panty", m_currentShopItem.quantity.ToString());
@@ -148,13 +148,13 @@ public class ShopHandler : MonoBehaviour {
 
 
 	public void afterGain(){
-		PopupManager.Instance.HideMainSpecific (32);
-		PopupManager.Instance.HideMainSpecific (30);
+		PopupManager.Instance.HideMainSpecific ((int)PopupManager.POPUP.mediumPanelOverlay);
+		PopupManager.Instance.HideMainSpecific ((int)PopupManager.POPUP.popupOverlay);
 
 		if (fromShop) {
-			PopupManager.Instance.HideSpecific (18);
+			PopupManager.Instance.HideSpecific ((int)PopupManager.POPUP.GainGP);
 		} else {
-			PopupManager.Instance.ShowOnIndex (1);
+			PopupManager.Instance.ShowOnIndex ((int)PopupManager.POPUP.saveMePanel);
 		}
 		
 		fromShop = false;
@@ -162,7 +162,7 @@ public class ShopHandler : MonoBehaviour {
 
 	public void afterGainPP(){
 		if (fromShop) {
-			PopupManager.Instance.HideSpecific(21);
+			PopupManager.Instance.HideSpecific((int)PopupManager.POPUP.GainPP);
 		}
 		
 		fromShop = false;
@@ -197,9 +197,9 @@ public class ShopHandler : MonoBehaviour {
 			}
 		} else {
 			m_productsFetched = false;
-			PopupManager.Instance.ShowOnForce (30);
+			PopupManager.Instance.ShowOnForce ((int)PopupManager.POPUP.popupOverlay);
 			PopupManager.Instance.setLogPanel ("Product request failed. Prices may not be up to date. Check your internet connection.");
-			PopupManager.Instance.ShowOnIndex (25);
+			PopupManager.Instance.ShowOnIndex ((int)PopupManager.POPUP.logPanel);
 		}
 	}
 	
@@ -255,7 +255,7 @@ public class ShopHandler : MonoBehaviour {
 
 		PopupManager.Instance.setGainPPPopupQuantity (m_currentIAPShopItem.quantity);
 
-		PopupManager.Instance.ShowWithoutHide (21);
+		PopupManager.Instance.ShowWithoutHide ((int)PopupManager.POPUP.GainPP);
 
 		AnalyticsHandler.Instance.LogEvent("BUY_PantyPoints", "Panty Points", m_currentIAPShopItem.quantity.ToString());
 	}

@@ -131,11 +131,10 @@ public class SlotItemScript : MonoBehaviour {
         }
 
         if(p_id == "default" || !slot.set){    //if default, unequip interactable will be false
-            // Interactable id 10 is the unequip button; the default item and empty slots can't be
-            // unequipped.
-            MenuController.Instance.toggleInteractable(10, false);  //unequip
+            // The default item and empty slots can't be unequipped.
+            MenuController.Instance.toggleInteractable((int)MenuController.UI.deleteBtn, false);  //unequip
         }else{
-            MenuController.Instance.toggleInteractable(10, true);
+            MenuController.Instance.toggleInteractable((int)MenuController.UI.deleteBtn, true);
         }
     }
 
