@@ -245,9 +245,9 @@ public class DataManager : MonoBehaviour {
 	
 	/// <summary>
 	/// This fills the first slot that is available and not yet set with the item's fields, then
-	/// saves. It returns false when every usable slot is taken. The fill happens inside this check.
+	/// saves. It returns false when every usable slot is taken.
 	/// </summary>
-	private bool isSlotAvailable(PantyItem panty){
+	private bool tryFillSlot(PantyItem panty){
 		SlotData[] slotList = slotCollection.Slots;
 		
 		foreach(SlotData slot in slotList){
@@ -527,9 +527,9 @@ public class DataManager : MonoBehaviour {
 	public PowerupData fetchEquippedPowerup(){
 		foreach(SlotData data in slotCollection.Slots){
 			if(data.equipped){
-				foreach(PowerupData data2 in powerupCollection.Powerups){
-					if(data.p_id == data2.id){
-						return data2;
+				foreach(PowerupData powerup in powerupCollection.Powerups){
+					if(data.p_id == powerup.id){
+						return powerup;
 					}
 				}
 			}
@@ -670,7 +670,7 @@ public class DataManager : MonoBehaviour {
 		
 		// The panty is unlocked only if a slot could be filled. Otherwise the buy-slot popup is
 		// shown, and when no slot can be bought the game resumes unchanged.
-		if(isSlotAvailable(panty)){
+		if(tryFillSlot(panty)){
 			currentPantyStats.locked = false;
 			currentPantyStats.canSpawn = false;
 			

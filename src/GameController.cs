@@ -527,9 +527,9 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void checkForParachute() {
-		int x = DataManager.Instance.grannyPanty;
+		int grannyPanties = DataManager.Instance.grannyPanty;
 
-		if(x >= saveMeCost) {
+		if(grannyPanties >= saveMeCost) {
 			MenuController.Instance.ShowGameUI();
 			MenuController.Instance.toggleInteractable((int)MenuController.UI.back, true);
 			MenuController.Instance.HideSpecific((int)MenuController.UI.grannyGame);
@@ -537,12 +537,12 @@ public class GameController : MonoBehaviour {
 			// The cost is taken from a local copy of the balance and written back through
 			// updateGrannyPanty, so the stored count only changes when the rescue actually goes
 			// ahead.
-			x -= saveMeCost;
+			grannyPanties -= saveMeCost;
 			// The rescue cost doubles after every use within one run: 1, 2, 4, 8. resetGame and
 			// restartGame put it back to 1, so the doubling only spans a single climb.
 			saveMeCost *= 2;
 
-			DataManager.Instance.updateGrannyPanty(x);
+			DataManager.Instance.updateGrannyPanty(grannyPanties);
 			state = STATE.parachute;
 			Time.timeScale = 1;
 

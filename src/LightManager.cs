@@ -36,11 +36,11 @@ public class LightManager : MonoBehaviour
 			}
 		}
 
-		GameObject p = (GameObject)Object.Instantiate(lightPrefab, Vector3.zero, Quaternion.identity);
-		p.transform.parent = gameObject.transform;
-		p.GetComponent<LightObj>().reinit(type);
-		lightList.Add(p);
-		return p;
+		GameObject lightObj = (GameObject)Object.Instantiate(lightPrefab, Vector3.zero, Quaternion.identity);
+		lightObj.transform.parent = gameObject.transform;
+		lightObj.GetComponent<LightObj>().reinit(type);
+		lightList.Add(lightObj);
+		return lightObj;
 	}
 
 	/// <summary>
@@ -49,11 +49,11 @@ public class LightManager : MonoBehaviour
 	/// </summary>
 	public GameObject generateLight(Vector3 pos, Resident.TYPE type)
 	{
-		GameObject o = getOrCreate(type);
+		GameObject lightObj = getOrCreate(type);
 		targetPos.x = pos.x;
 		targetPos.y = pos.y - 0.2f;
-		o.transform.position = targetPos;
-		return o;
+		lightObj.transform.position = targetPos;
+		return lightObj;
 	}
 
 	/// <summary>
@@ -61,7 +61,7 @@ public class LightManager : MonoBehaviour
 	/// </summary>
 	public void resetLights()
 	{
-		foreach (GameObject l in lightList)
-			l.SetActive(false);
+		foreach (GameObject lightObj in lightList)
+			lightObj.SetActive(false);
 	}
 }

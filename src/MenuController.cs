@@ -391,9 +391,9 @@ public class MenuController : MonoBehaviour {
 
         // Hides every canvas and then turns the game set back on. setPowerupUI brings the power
         // buttons back only when a powerup is equipped.
-        foreach (GameObject gameObject in canvasList)
+        foreach (GameObject canvas in canvasList)
         {
-            gameObject.SetActive(false);
+            canvas.SetActive(false);
         }
 
         // Keeps only the start button of the building TouchControls is aimed at.
@@ -453,9 +453,9 @@ public class MenuController : MonoBehaviour {
         GameController.Instance.state = GameController.STATE.menu;
         // Turns every canvas on, then switches the game-only ones off below, which leaves the menu
         // set showing.
-        foreach (GameObject gameObject in canvasList)
+        foreach (GameObject canvas in canvasList)
         {
-            gameObject.SetActive(true);
+            canvas.SetActive(true);
         }
 
         for (int i = 0; i < startBtnList.Count; i++)
@@ -877,9 +877,9 @@ public class MenuController : MonoBehaviour {
 
     public void checkPointsForSlot()
     {
-        SlotData stats = SlotItemManager.Instance.slotData;
+        SlotData slot = SlotItemManager.Instance.slotData;
 
-        if (pantyPoints < stats.cost)
+        if (pantyPoints < slot.cost)
         {
             PopupManager.Instance.setBuyPantyPointsPanel(pantyPoints);
             PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.buyPantyPointsPanel);
@@ -887,15 +887,15 @@ public class MenuController : MonoBehaviour {
         else
         {
             SoundHandler.Instance.PlaySFX(SoundHandler.SFX.purchase_success,1,false);
-            pantyPoints -= stats.cost;
+            pantyPoints -= slot.cost;
             textList[(int)PANTYPOINTS.menu].text = pantyPoints.ToString();
             textList[(int)PANTYPOINTS.shop].text = pantyPoints.ToString();
             textList[(int)PANTYPOINTS.equip].text = pantyPoints.ToString();
             DataManager.Instance.SetInt("game_panty_points", pantyPoints);
 
-            stats.available = true;
-            stats.set = false;
-            stats.equipped = false;
+            slot.available = true;
+            slot.set = false;
+            slot.equipped = false;
             DataManager.Instance.saveSlotData();
 
             SlotItemManager.Instance.updateSlotItems();
@@ -950,11 +950,11 @@ public class MenuController : MonoBehaviour {
         // Pays for a slot in mid-game and fills it at once with the panty held in DataManager,
         // marking it set; the panty is unlocked and stops spawning, and the special panties are
         // rebuilt so it leaves the spawn pool.
-        SlotData stats = DataManager.Instance.getBuySlot();
+        SlotData slot = DataManager.Instance.getBuySlot();
         PantyItem pantyData = DataManager.Instance.panty;
         PantyStats pstat = DataManager.Instance.pantystats;
 
-        if (pantyPoints < stats.cost)
+        if (pantyPoints < slot.cost)
         {
             PopupManager.Instance.setBuyPantyPointsPanel(pantyPoints);
             PopupManager.Instance.ShowWithoutHide((int)PopupManager.POPUP.buyPantyPointsPanel);
@@ -962,19 +962,19 @@ public class MenuController : MonoBehaviour {
         else
         {
             SoundHandler.Instance.PlaySFX(SoundHandler.SFX.purchase_success,1,false);
-            pantyPoints -= stats.cost;
+            pantyPoints -= slot.cost;
             textList[(int)PANTYPOINTS.menu].text = pantyPoints.ToString();
             textList[(int)PANTYPOINTS.shop].text = pantyPoints.ToString();
             textList[(int)PANTYPOINTS.equip].text = pantyPoints.ToString();
             DataManager.Instance.SetInt("game_panty_points", pantyPoints);
 
-            stats.p_id = pantyData.p_id;
-            stats.name = pantyData.name;
-            stats.effect = pantyData.effect;
-            stats.description = pantyData.description;
-            stats.available = true;
-            stats.set = true;
-            stats.equipped = false;
+            slot.p_id = pantyData.p_id;
+            slot.name = pantyData.name;
+            slot.effect = pantyData.effect;
+            slot.description = pantyData.description;
+            slot.available = true;
+            slot.set = true;
+            slot.equipped = false;
             pstat.locked = false;
             pstat.canSpawn = false;
             DataManager.Instance.savePantyStatsData();

@@ -75,9 +75,9 @@ public class MiscManager : MonoBehaviour
 
     public void resetObjects()
     {
-        foreach (GameObject panty in miscList)
+        foreach (GameObject misc in miscList)
         {
-            panty.SetActive(false);
+            misc.SetActive(false);
         }
     }
 }

@@ -231,12 +231,12 @@ public class Panty : MonoBehaviour
 				                                                      myTransform.position.y,
 				                                                      myTransform.position.z), ParticleManager.PARTICLE.panty_collect);
 				
-				//	Update granny panty id
-				int id = DataManager.Instance.grannyPanty;
+				//	Update granny panty count
+				int grannyPanties = DataManager.Instance.grannyPanty;
 				
-				id++;
+				grannyPanties++;
 				
-				DataManager.Instance.updateGrannyPanty(id);
+				DataManager.Instance.updateGrannyPanty(grannyPanties);
 				
 				PantyManager.Instance.increasePantyAnalytics(PantyManager.PANTY_ANALYTICS.Collect, false);
 			}

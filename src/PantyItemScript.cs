@@ -15,7 +15,7 @@ public class PantyItemScript : MonoBehaviour {
     private PantyStats stats;
 
     private GameObject objectContent;
-    private GameObject parent;
+    private GameObject carousel;
 
     public bool toggleLock {
         get { return locked; }
@@ -26,7 +26,7 @@ public class PantyItemScript : MonoBehaviour {
         // Awake assumes this object sits two levels below the carousel: the parent holds the
         // content, and the grandparent carries the ScrollSnap used by pantySelect.
         objectContent = transform.parent.gameObject;
-        parent = objectContent.transform.parent.gameObject;
+        carousel = objectContent.transform.parent.gameObject;
     }
     // Use this for initialization
     void Start() {
@@ -59,7 +59,7 @@ public class PantyItemScript : MonoBehaviour {
 
     public void pantySelect(int p_index) {
         // p_index is the carousel position to snap to, supplied by the caller.
-        parent.GetComponent<ScrollSnap>().SnapToTarget(p_index);
+        carousel.GetComponent<ScrollSnap>().SnapToTarget(p_index);
         DataManager.Instance.showIfUnlocked(data, stats);
     }
 

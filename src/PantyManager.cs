@@ -170,13 +170,13 @@ public class PantyManager : MonoBehaviour
                      
                     // Upper bound is exclusive, so windows 48 to 54 are tried; the window list
                     // must hold at least 55 entries, or 60 for the common spawn.
-                    int rand2 = UnityEngine.Random.Range(48, 55);
+                    int windowIndex = UnityEngine.Random.Range(48, 55);
 
 				    List<GameObject> _windows = WindowManager.Instance.windows;
 
-				    if (!_windows[rand2].GetComponentInChildren<Window>().getActive && !_windows[rand2].GetComponentInChildren<Window>().bonusObjectSet)
+				    if (!_windows[windowIndex].GetComponentInChildren<Window>().getActive && !_windows[windowIndex].GetComponentInChildren<Window>().bonusObjectSet)
                     {
-                        generateObject(_windows[rand2].transform.position, _windows[rand2], 2, pantyType, false);
+                        generateObject(_windows[windowIndex].transform.position, _windows[windowIndex], 2, pantyType, false);
                     }
                 }
             }
@@ -202,13 +202,13 @@ public class PantyManager : MonoBehaviour
                     {
                         increasePantyAnalytics(PANTY_ANALYTICS.Spawn, true);
 
-                        int rand2 = UnityEngine.Random.Range(48, 55);
+                        int windowIndex = UnityEngine.Random.Range(48, 55);
 
                         List<GameObject> _windows = WindowManager.Instance.windows;
 
-                        if (!_windows[rand2].GetComponentInChildren<Window>().getActive && !_windows[rand2].GetComponentInChildren<Window>().bonusObjectSet)
+                        if (!_windows[windowIndex].GetComponentInChildren<Window>().getActive && !_windows[windowIndex].GetComponentInChildren<Window>().bonusObjectSet)
                         {
-                            generateObject(_windows[rand2].transform.position, _windows[rand2], currentSpecialPanty.index, specialPanties, true);
+                            generateObject(_windows[windowIndex].transform.position, _windows[windowIndex], currentSpecialPanty.index, specialPanties, true);
                         }
                     }
                 }
@@ -225,11 +225,11 @@ public class PantyManager : MonoBehaviour
 
             if (pantyTimer < 0)
             {
-                int rand2 = UnityEngine.Random.Range(52, 60);
+                int windowIndex = UnityEngine.Random.Range(52, 60);
 
                 List<GameObject> _windows = WindowManager.Instance.windows;
 
-                if (!_windows[rand2].GetComponentInChildren<Window>().getActive && !_windows[rand2].GetComponentInChildren<Window>().bonusObjectSet)
+                if (!_windows[windowIndex].GetComponentInChildren<Window>().getActive && !_windows[windowIndex].GetComponentInChildren<Window>().bonusObjectSet)
                 {
                     // The timer is only rearmed when a free window is found, so a blocked window
                     // makes it try again next frame.
@@ -238,7 +238,7 @@ public class PantyManager : MonoBehaviour
                     // Picks normal_1 or normal_2.
                     int rand = UnityEngine.Random.Range(0, 2);
 
-                    generateObject(_windows[rand2].transform.position, _windows[rand2], rand, pantyType, false);
+                    generateObject(_windows[windowIndex].transform.position, _windows[windowIndex], rand, pantyType, false);
                 }
             }
         }

@@ -24,13 +24,13 @@ public class ParticleManager : MonoBehaviour
     [SerializeField] List<GameObject> residentFxList;
     [SerializeField] List<GameObject> objectFxList;
 
-    List<GameObject> prefabList;
+    List<GameObject> particleList;
 
 	void Awake()
 	{
         Instance = this;
 
-        prefabList = new List<GameObject>();
+        particleList = new List<GameObject>();
 	}
 
     /// <summary>
@@ -39,13 +39,13 @@ public class ParticleManager : MonoBehaviour
     /// </summary>
     void getOrCreate(GameObject p_obj, PARTICLE p_type, Vector3 p_pos)
     {
-        for (int i = 0; i < prefabList.Count; i++)
+        for (int i = 0; i < particleList.Count; i++)
         {
-            if (!prefabList[i].activeSelf && prefabList[i].GetComponent<Particle>().type == p_type)
+            if (!particleList[i].activeSelf && particleList[i].GetComponent<Particle>().type == p_type)
             {
-                prefabList[i].SetActive(true);
+                particleList[i].SetActive(true);
                 // All effects sit 0.1 to the right of the given position.
-                prefabList[i].GetComponent<Particle>().play(new Vector3(p_pos.x + 0.1f, p_pos.y, p_pos.z));
+                particleList[i].GetComponent<Particle>().play(new Vector3(p_pos.x + 0.1f, p_pos.y, p_pos.z));
 
                 return;
             }
@@ -55,7 +55,7 @@ public class ParticleManager : MonoBehaviour
         obj.GetComponent<Particle>().init(p_type);
 
         obj.transform.parent = gameObject.transform;
-        prefabList.Add(obj);
+        particleList.Add(obj);
     }
 
     public void generateParticle(Vector3 pos, PARTICLE particle)

@@ -93,11 +93,11 @@ public class ResidentManager : MonoBehaviour
         if (currResidentList[res] == Resident.TYPE.crying_baby)
         {
             //check if valid bonus window
-            int _checkRow = WindowManager.Instance.checkRow(windowId, windowScript.col);
+            int _activeInRow = WindowManager.Instance.checkRow(windowId, windowScript.col);
 
-            // A row value below 2 means a neighbour window exists. Columns
-            // run 0 to 3, and windowId plus or minus 1 is taken to be the adjacent window.
-            if(_checkRow < 2) //2 means in the middle of the row, so -1 and +1 indexes are valid
+            // A count below 2 means a neighbour window exists. Columns run 0 to 3, and windowId
+            // plus or minus 1 is taken to be the adjacent window.
+            if(_activeInRow < 2) //2 means in the middle of the row, so -1 and +1 indexes are valid
             {
                 List<GameObject> _windowList = WindowManager.Instance.windows;
 

@@ -127,8 +127,8 @@ public class WindowManager : MonoBehaviour {
         var tempWindow = this.windowList[windowId];
         if (!tempWindow.GetComponentInChildren<Window>().getActive && tempWindow.GetComponentInChildren<Window>().spawn == true)
         {
-            int rowId = this.checkRow(windowId, tempWindow.GetComponentInChildren<Window>().col);
-            if (rowId < 3)
+            int activeInRow = this.checkRow(windowId, tempWindow.GetComponentInChildren<Window>().col);
+            if (activeInRow < 3)
             {
                 var residentObj = ResidentManager.Instance.generateResident(tempWindow.transform.position, tempWindow, windowId, false);
                 if (residentObj != null)
