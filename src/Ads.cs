@@ -4,7 +4,7 @@ using UnityEngine;
 /// Static wrapper over the Supersonic agent; every call is gated on enable_ads, successful init and
 /// an internet connection.
 /// </summary>
-public class Ads : object {
+public class Ads {
 
     private static bool debug_ads = true;
     private static bool enable_ads = true;
@@ -58,7 +58,8 @@ public class Ads : object {
     protected static bool init(string p_appid, string p_userid){
         ads_log("init: app id and user id received.");
         bool success = true;
-        app_id = p_appid; user_id = p_userid;
+        app_id = p_appid;
+        user_id = p_userid;
 
         if(!HasInternet()){
             didAdsInitialise = success = false;

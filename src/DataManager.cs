@@ -431,8 +431,8 @@ public class DataManager : MonoBehaviour {
 	public void updatePantyPoints(int value){
 		PlayerPrefs.SetInt("game_panty_points", value);
 		
-		pantyTextList[0].text = value.ToString();
-		pantyTextList[2].text = value.ToString();
+		pantyTextList[(int)PANTYDATA.menu].text = value.ToString();
+		pantyTextList[(int)PANTYDATA.shop].text = value.ToString();
 	}
 	
 	public PantyItem getPantyData(string id){

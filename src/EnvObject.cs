@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Prime31;
 
 /// <summary>
 /// Pooled window hazard: init sets sprite and type, reposition places it and arms its timer, and
@@ -598,7 +597,7 @@ public class EnvObject : MonoBehaviour
 		else
 		{
 			animator.Play("obj_pigeon_fly_left");
-			dest = new Vector3(catOrigin.x + -20.0f, catOrigin.y + Random.Range(0, 10), catOrigin.z);
+			dest = new Vector3(catOrigin.x - 20.0f, catOrigin.y + Random.Range(0, 10), catOrigin.z);
 		}
 
 		isWalking = true;

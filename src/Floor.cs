@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Prime31;
 
 /// <summary>
 /// Recycles itself once the camera is over 35 units above it; isActive makes this fire once until

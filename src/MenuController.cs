@@ -510,7 +510,7 @@ public class MenuController : MonoBehaviour {
         player.p_ready = false;
         togglePowerup(true);
 
-        /// Resets scene
+        // Resets scene
         GameController.Instance.restartGame();
     }
 
@@ -1011,7 +1011,7 @@ public class MenuController : MonoBehaviour {
         else if (GameController.Instance.state == GameController.STATE.paused)
         {
             ShowGameUI();
-            if (player.GetComponent<Player>().hit)
+            if (player.hit)
             {
                 PopupManager.Instance.ShowSubPopup((int)PopupManager.POPUP.OutOfGrannyPanty);
             }

@@ -55,7 +55,7 @@ public class MiscManager : MonoBehaviour
 
     public void generateObject(Vector3 pos, MiscObject.TYPE type, Player.POWER pType)
     {
-        GameObject obj = getOrCreate(type, pos, pType);
+        getOrCreate(type, pos, pType);
     }
 
     /// <summary>

@@ -126,7 +126,6 @@ public class Panty : MonoBehaviour
 	private void LerpToTarget()
 	{
 		float timeSinceStarted = Time.time - lerpStartTime;
-		// Values above 1 extrapolate past the target, so isMoving must be cleared by collection.
 		float percentageComplete = timeSinceStarted / timeTakenDuringLerp;
 
 		myTransform.position = Vector3.Lerp(origin, dest, percentageComplete);

@@ -30,8 +30,7 @@ public class PantyItemManager : MonoBehaviour
 
         for (int i = 0; i < pantyItemList.Count; i++)
         {
-            int bldIndex = buildingIndex;
-            string name = "panty_" + bldIndex + "_" + i;
+            string name = "panty_" + buildingIndex + "_" + i;
 
             PantyItem item = DataManager.Instance.getPantyData(name);
             PantyStats stats = DataManager.Instance.getPantyStatsData(name);

@@ -355,9 +355,7 @@ public class PantyManager : MonoBehaviour
             PantyStats _stats = DataManager.Instance.getPantyStatsData("panty_" + buildingIndex + "_" + i);
 
             // getPantyStatsData returning null here throws.
-            bool isLocked = _stats.locked;
-
-            if (isLocked)
+            if (_stats.locked)
             {
                 specialPantyList.Add(_item);
                 specialPantyStatsList.Add(_stats);

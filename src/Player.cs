@@ -947,10 +947,9 @@ public class Player : MonoBehaviour
 
     public void changeSpriteOnHit(List<Sprite> p_hitList, int p_index)
     {
-        int index = p_index;
         animator.enabled = false;
         headgearContainer.SetActive(false);
-        player.GetComponent<SpriteRenderer>().sprite = p_hitList[index];
+        player.GetComponent<SpriteRenderer>().sprite = p_hitList[p_index];
     }
 
     public void changeHeadgear(HEADGEAR_STATE state)

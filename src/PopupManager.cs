@@ -125,7 +125,7 @@ public class PopupManager : MonoBehaviour {
     private Text save_quantity;
 
     [SerializeField]
-    //For Pantry Obtained Panel
+    //For Panty Obtained Panel
     private Text panty_obtained_name;
 
     [SerializeField]
@@ -368,8 +368,6 @@ public class PopupManager : MonoBehaviour {
         if (popupList[index].GetComponent<Popup>().key == "medium") {
             if (currentSubPopup != null) {
                 currentSubPopup.SetActive(false);
-            } else {
-                currentSubPopup = popupList[index];
             }
             currentSubPopup = popupList[index];
             popupList[(int)POPUP.mediumPanel].SetActive(true);
@@ -379,8 +377,6 @@ public class PopupManager : MonoBehaviour {
         } else if (popupList[index].GetComponent<Popup>().key == "shop") {
             if (currentSubPopup != null) {
                 currentSubPopup.SetActive(false);
-            } else {
-                currentSubPopup = popupList[index];
             }
             currentSubPopup = popupList[index];
             popupList[(int)POPUP.mediumPanel].SetActive(true);

@@ -110,7 +110,6 @@ public class TouchControls : MonoBehaviour
             && Input.touchCount > 0)
         {
             Touch touch = Input.GetTouch(0);
-            int id = touch.fingerId;
             TouchPhase phase = touch.phase;
             if (phase == TouchPhase.Began)
             {

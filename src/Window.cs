@@ -198,11 +198,13 @@ public class Window : MonoBehaviour {
     public void stopWindowOpen(){
         
         if(resident != null){
-            resident.GetComponent<Resident>().reset(); resident = null;
+            resident.GetComponent<Resident>().reset();
+            resident = null;
         }
 
         if(lightObj != null){
-            lightObj.GetComponent<LightObj>().reset(); lightObj = null;
+            lightObj.GetComponent<LightObj>().reset();
+            lightObj = null;
         }
 
     }
@@ -213,7 +215,7 @@ public class Window : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only normal and normal_2 bonus objects are released; other types stay attached and
+    /// Only normal_1 and normal_2 bonus objects are released; other types stay attached and
     /// isBonusObjectSet stays true.
     /// </summary>
     public IEnumerator releaseBonusObject(float waitDelay){

@@ -308,8 +308,6 @@ public class WindowManager : MonoBehaviour {
                 lastWindowPos.x = windowStartX;
                 lastWindowPos.y += 4.29f;
             }
-
-            this.windowList[i] = slide;
         }
 
         this.playerScript.Init();
@@ -420,10 +418,9 @@ public class WindowManager : MonoBehaviour {
     public IEnumerator openWindow(int id, GameObject window)
     {
         window.GetComponentInChildren<Window>().getActive = true;
-        GameObject windowObj = window;
         yield return new WaitForSeconds(2);
 
-        var residentObj = ResidentManager.Instance.generateResident(windowObj.transform.position, windowObj, id, true);
+        var residentObj = ResidentManager.Instance.generateResident(window.transform.position, window, id, true);
         if (residentObj != null)
         {
             var lightObj = LightManager.Instance.generateLight(window.transform.position, residentObj.GetComponent<Resident>().type);
