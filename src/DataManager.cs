@@ -223,8 +223,8 @@ public class DataManager : MonoBehaviour {
 			rng.GetBytes(buffer);
 			for (int i = 0; i < buffer.Length && sb.Length < 10; ++i) {
 				// unbiased random selection of character
-				int fff000 = 256 - 256 % chars.Length;
-				if (fff000 <= buffer[i]) continue;
+				int unbiasedLimit = 256 - 256 % chars.Length;
+				if (unbiasedLimit <= buffer[i]) continue;
 				sb.Append(chars[buffer[i] % chars.Length]);
 			}
 		}

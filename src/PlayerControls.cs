@@ -212,7 +212,7 @@ public class PlayerControls : MonoBehaviour {
 	}
 	
 	public void jump(){
-		if( (GameController.Instance.state == GameController.STATE.active ) && !(player.jumping)){
+		if(GameController.Instance.state == GameController.STATE.active && !player.jumping){
 			if(swipeEnabled) {
 			
 			moveDirection = DIRECTION.up;
