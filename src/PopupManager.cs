@@ -270,8 +270,8 @@ public class PopupManager : MonoBehaviour {
             isSubPopupOpen = true;
             ShowOnForce((int)POPUP.mediumPanelOverlay);
         } else {
-            // Any other key clears the backdrop and mediumPanelOverlay but leaves currentSubPopup pointing
-            // at the panel hidden above.
+            // Any other key clears the backdrop and mediumPanelOverlay but leaves currentSubPopup
+            // pointing at the panel hidden above.
             popupList[(int)POPUP.mediumPanel].SetActive(false);
             isSubPopupOpen = false;
             HideMainSpecific((int)POPUP.mediumPanelOverlay);
@@ -318,7 +318,8 @@ public class PopupManager : MonoBehaviour {
             popupList[(int)POPUP.mediumPanel].SetActive(true);
             isSubPopupOpen = true;
 
-            // Shop panels use popupOverlay instead of mediumPanelOverlay, and Hide clears both of them.
+            // Shop panels use popupOverlay instead of mediumPanelOverlay, and Hide clears both of
+            // them.
             ShowOnForce((int)POPUP.popupOverlay);
         } else {
             GameObject popup = popupList[index];
@@ -486,7 +487,8 @@ public class PopupManager : MonoBehaviour {
                 popupList[(int)POPUP.mediumPanel].SetActive(false);
                 isSubPopupOpen = false;
 
-                // While paused, mediumPanelOverlay is kept up because the pause screen is still using it.
+                // While paused, mediumPanelOverlay is kept up because the pause screen is still
+                // using it.
                 if(GameController.Instance.state != GameController.STATE.paused) 
                 {
                     HideMainSpecific((int)POPUP.mediumPanelOverlay);
